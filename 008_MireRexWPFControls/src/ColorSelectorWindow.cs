@@ -1149,7 +1149,7 @@ namespace MireRex.WPF.Controls
             this._imgLogo = new Image();
             this.FillImageSource(ref this._imgLogo, Properties.Resources.WindowLogo);
             this._imgLogo.Width = 114;
-            this._imgLogo.Width = 70;
+            this._imgLogo.Height = 70;
             this._imgLogo.Margin = new Thickness(50, 0, 0, 120);
             this._imgLogo.HorizontalAlignment = HorizontalAlignment.Left;
             this._imgLogo.VerticalAlignment = VerticalAlignment.Bottom;
