@@ -5,7 +5,6 @@ using System.Reflection;
 using System.IO;
 using Newtonsoft.Json;
 using MireRex.SSMSTools2012.DataAccess;
-using MireRex.SSMSTools2012.DataAccess.Helper;
 
 namespace MireRex.SSMSTools2012.SaveFiles.Data
 {

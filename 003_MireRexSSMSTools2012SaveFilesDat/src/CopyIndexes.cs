@@ -7,7 +7,6 @@ using System.Reflection;
 using Newtonsoft.Json;
 
 using MireRex.SSMSTools2012.DataAccess;
-using MireRex.SSMSTools2012.DataAccess.Helper;
 
 namespace MireRex.SSMSTools2012.SaveFiles.Data
 {
