@@ -1,0 +1,28 @@
+-- TableInformationColumns: the columns of the table in column order (TIColumns), for the table
+-- information window. The flags read YES or NO.
+-- string.Format puts the schema (empty when none was typed) at placeholder 0 and the table at 1,
+-- each with its quotes doubled.
+DECLARE @objectID AS INT;
+
+SET @objectID = OBJECT_ID(CASE WHEN N'{0}' = N'' THEN QUOTENAME(N'{1}') ELSE QUOTENAME(N'{0}') + N'.' + QUOTENAME(N'{1}') END);
+
+SELECT
+    [C].[name] AS [ColumnName],
+    CASE
+        WHEN [TY].[is_user_defined] = 1 THEN QUOTENAME(SCHEMA_NAME([TY].[schema_id])) + N'.' + QUOTENAME([TY].[name])
+        WHEN [TY].[name] IN (N'char', N'varchar', N'binary', N'varbinary') THEN [TY].[name] + N'(' + CASE WHEN [C].[max_length] = -1 THEN N'MAX' ELSE CONVERT(NVARCHAR(10), [C].[max_length]) END + N')'
+        WHEN [TY].[name] IN (N'nchar', N'nvarchar') THEN [TY].[name] + N'(' + CASE WHEN [C].[max_length] = -1 THEN N'MAX' ELSE CONVERT(NVARCHAR(10), [C].[max_length] / 2) END + N')'
+        WHEN [TY].[name] IN (N'decimal', N'numeric') THEN [TY].[name] + N'(' + CONVERT(NVARCHAR(10), [C].[precision]) + N', ' + CONVERT(NVARCHAR(10), [C].[scale]) + N')'
+        WHEN [TY].[name] IN (N'datetime2', N'time', N'datetimeoffset') THEN [TY].[name] + N'(' + CONVERT(NVARCHAR(10), [C].[scale]) + N')'
+        ELSE [TY].[name]
+    END AS [DataType],
+    CASE WHEN [C].[is_nullable] = 1 THEN N'YES' ELSE N'NO' END AS [IsNullable],
+    CASE WHEN [C].[is_identity] = 1 THEN N'YES' ELSE N'NO' END AS [IsIdentity],
+    CASE WHEN [C].[is_computed] = 1 THEN N'YES' ELSE N'NO' END AS [IsComputed],
+    ISNULL([DC].[definition], N'') AS [DefaultValue],
+    [C].[column_id] AS [OrdinalPosition]
+FROM sys.columns [C]
+    INNER JOIN sys.types [TY] ON [TY].[user_type_id] = [C].[user_type_id]
+    LEFT JOIN sys.default_constraints [DC] ON [DC].[object_id] = [C].[default_object_id]
+WHERE [C].[object_id] = @objectID
+ORDER BY [C].[column_id];
