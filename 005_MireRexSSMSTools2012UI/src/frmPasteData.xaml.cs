@@ -10,7 +10,6 @@ namespace MireRex.SSMSTools2012.UI
 	using Microsoft.VisualStudio.Shell;
 
 	using MireRex.SSMSTools2012.DataAccess;
-	using MireRex.SSMSTools2012.DataAccess.Support;
 	using MireRex.SSMSTools2012.UI.Support;
 
 	/// <summary>
