@@ -64,7 +64,7 @@ namespace MireRex.SSMSTools2012.UI
 			// _package is still null at this point because only StartWindow assigns it, so
 			// ServiceProvider yields null here. StartWindow repeats the icon conversion once the
 			// package is set.
-			this.Icon = IconConverter.ConvertToImageSorce(Icon, ServiceProvider);
+			this.Icon = Support.IconConverter.ConvertToImageSorce(Icon, ServiceProvider);
 
 			_connectionString = ConnectionString;
 			_server = Server;
@@ -172,7 +172,7 @@ namespace MireRex.SSMSTools2012.UI
 			// The package must be assigned before the icon conversion so that ServiceProvider is
 			// not null. ShowDialog then blocks until the window closes.
 			_package = Package;
-			this.Icon = IconConverter.ConvertToImageSorce(Icon, ServiceProvider);
+			this.Icon = Support.IconConverter.ConvertToImageSorce(Icon, ServiceProvider);
 			this.ShowDialog();
 		}
 
@@ -233,6 +233,7 @@ namespace MireRex.SSMSTools2012.UI
 				if (dlgResult == Forms.DialogResult.OK || dlgResult == Forms.DialogResult.Yes)
 				{
 					txtFileLocation.Text = MVVMData.OpenFileDialog.FileName;
+					MVVMData.FileLocation = MVVMData.OpenFileDialog.FileName;
 				}
 
 				// This is evaluated even when the dialog is cancelled, so it reflects whatever

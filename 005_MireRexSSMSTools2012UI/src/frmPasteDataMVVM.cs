@@ -3303,13 +3303,10 @@ namespace MireRex.SSMSTools2012.UI
 
             try
             {
-                if (this._checkConstraintsList != null)
+                foreach (CopyTables Current in
+                    this._tablesList.FindAll(item => item.IncludeCheckConstraints))
                 {
-                    foreach (CopyTables Current in
-                        this._tablesList.FindAll(item => item.IncludeCheckConstraints))
-                    {
-                        this.GetReferenciedCheckConstraints(Current.TableSchemaID, Current.TableID);
-                    }
+                    this.GetReferenciedCheckConstraints(Current.TableSchemaID, Current.TableID);
                 }
                 if (this._checkConstraintsList != null)
                 {
@@ -3445,13 +3442,10 @@ namespace MireRex.SSMSTools2012.UI
 
             try
             {
-                if (this._indexesList != null)
+                foreach (CopyTables Current in
+                    this._tablesList.FindAll(item => item.IncludeIndex))
                 {
-                    foreach (CopyTables Current in
-                        this._tablesList.FindAll(item => item.IncludeIndex))
-                    {
-                        this.GetReferenciedIndex(Current.TableSchemaID, Current.TableID);
-                    }
+                    this.GetReferenciedIndex(Current.TableSchemaID, Current.TableID);
                 }
                 if (this._indexesList != null)
                 {
@@ -3711,6 +3705,7 @@ namespace MireRex.SSMSTools2012.UI
                         {
                             foreach (CopyTablesColumns Current in ColumnsList)
                             {
+                                if (WhereClause.Length > 0) { WhereClause.Append(" \r\n\t\t\tAND "); }
                                 WhereClause.AppendFormat("[tempTB].[{0}] {1} = [MainTB].[{0}] {1}", EscapeSqlIdentifier(Current.ColumnName), Current.ColumnCollationScript);
                             }
                         }
