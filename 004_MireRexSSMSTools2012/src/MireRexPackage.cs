@@ -11,6 +11,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;
 using System.Threading;
+using Thread = System.Threading.Thread;
 using Microsoft.VisualStudio.PlatformUI.Shell.Controls;
 using Microsoft.VisualStudio.PlatformUI.Shell;
 

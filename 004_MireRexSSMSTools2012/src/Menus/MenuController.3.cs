@@ -12,8 +12,6 @@ using EnvDTE80;
 using Microsoft.SqlServer.Management.UI.VSIntegration;
 using Microsoft.SqlServer.Management.UI.VSIntegration.Editors;
 using Microsoft.SqlServer.Management.SqlStudio.Explorer;
-using Microsoft.SqlServer.Management.SqlStudio.Explorer.ObjectExplorerService;
-using Microsoft.SqlServer.Management.SqlMgmt;
 using Microsoft.SqlServer.Management.Smo;
 using Microsoft.SqlServer.Management.Sdk.Sfc;
 using Microsoft.SqlServer.Management.Common;
@@ -25,11 +23,9 @@ using MireRex.SSMSTools2012.DataAccess;
 using MireRex.SSMSTools2012.DataAccess.SqlServer.Results;
 using MireRex.SSMSTools2012.Support;
 using MireRex.SSMSTools2012.UI;
-using PoorMansTSqlFormatterLib35.Formatters;
-using PoorMansTSqlFormatterLib35.Tokenizers;
 using Microsoft.VisualStudio;
-using Microsoft.VisualStudio.Data.Services.SupportEntities;
 using Constants = MireRex.SSMSTools2012.Support.Constants;
+using IconConverter = MireRex.SSMSTools2012.Support.IconConverter;
 
 namespace MireRex.SSMSTools2012.Menus
 {

@@ -2,14 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using MireRex.SSMSTools2012.DataAccess.CSharp;
-using MireRex.SSMSTools2012.DataAccess.Scripter;
 using MireRex.SSMSTools2012.DataAccess.SqlServer;
-using MireRex.SSMSTools2012.DataAccess.SqlServer.Explorer;
 using MireRex.SSMSTools2012.DataAccess.SqlServer.Results;
-using MireRex.SSMSTools2012.DataAccess.SqlServer.Script;
-using MireRex.SSMSTools2012.DataAccess.SqlServer.VariousScripts;
-using MireRex.SSMSTools2012.IssueTracking;
 using MireRex.SSMSTools2012.Support;
 using MireRex.SSMSTools2012.UI;
 using EnvDTE;
@@ -17,6 +11,7 @@ using EnvDTE80;
 using Microsoft.VisualStudio.CommandBars;
 using Microsoft.VisualStudio.Shell.Interop;
 using TextSelection = EnvDTE.TextSelection;
+using Constants = MireRex.SSMSTools2012.Support.Constants;
 
 
 namespace MireRex.SSMSTools2012.Menus

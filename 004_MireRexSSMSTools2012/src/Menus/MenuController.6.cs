@@ -13,6 +13,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
+using Constants = MireRex.SSMSTools2012.Support.Constants;
 
 namespace MireRex.SSMSTools2012.Menus
 {

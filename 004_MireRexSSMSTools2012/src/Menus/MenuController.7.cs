@@ -18,7 +18,6 @@ using Newtonsoft.Json.Linq;
 using PoorMansTSqlFormatterLib;
 using PoorMansTSqlFormatterLib.Formatters;
 using PoorMansTSqlFormatterLib.Interfaces;
-using SqlPackageBase;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Windows.Forms;
@@ -64,6 +63,12 @@ namespace MireRex.SSMSTools2012.Menus
 		/// </summary>
 		private static List<ObjectExplorerMenuController> _oemController = null;
 		private static ObjectExplorerTreeViewController _oeThreeViewController = null;
+
+		/// <summary>
+		/// Every button the creators add, kept so that their Click handlers live as long as the
+		/// add-in does.
+		/// </summary>
+		private static List<CommandBarButton> _buttons = new List<CommandBarButton>();
 
 		/// <summary>
 		/// The script editor markers come as ten apply buttons and ten remove buttons, numbered one

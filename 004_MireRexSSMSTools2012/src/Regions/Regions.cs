@@ -57,6 +57,20 @@ namespace MireRex.SSMSTools2012.Regions
 
         #region internal methods
         /// <summary>
+        /// Keeps the document and window events objects in fields, so the handlers stay attached
+        /// while the controller lives.
+        /// </summary>
+        private void MapEvents()
+        {
+            _documentEvents = _applicationObject.Events.DocumentEvents[null];
+            _documentEvents.DocumentOpened += OnDocumentOpened;
+            _documentEvents.DocumentSaved += OnDocumentSaved;
+            _windowEvents = _applicationObject.Events.WindowEvents[null];
+            _windowEvents.WindowActivated += OnWindowActivated;
+            _windowEvents.WindowCreated += OnWindowCreated;
+        }
+
+        /// <summary>
         /// Open, save, length-change, activate and create handlers all follow the same steps. They
         /// act only when the document is the active one (compared by name hash), because
         /// ApplyRegion always works on the active view.
@@ -253,7 +267,7 @@ namespace MireRex.SSMSTools2012.Regions
                     // duplicate folds.
                     lcl_session.Terminate();
                     lcl_enums = new IVsEnumHiddenRegions[1];
-                    lcl_session.EnumHiddenRegions(0, 0, null, out lcl_enums[0]);
+                    lcl_session.EnumHiddenRegions(0, IntPtr.Zero, null, out lcl_enums[0]);
                     lcl_session.AddHiddenRegions(0, lcl_regions.Length, lcl_regions, lcl_enums);
                 }
                 // Only open, save, focus and create calls register the document for polling. Calls
@@ -507,7 +521,7 @@ namespace MireRex.SSMSTools2012.Regions
             try
             {
                 lcl_return.dwBehavior = 0;
-                lcl_return.dwClient = RegionPosition.ID;
+                lcl_return.dwClient = (IntPtr)RegionPosition.ID;
                 lcl_return.dwState = 1;
                 lcl_return.iType = 0;
                 lcl_return.pszBanner = RegionPosition.Title;

@@ -233,9 +233,8 @@ namespace MireRex.SSMSTools2012.Support
                 end = TextToSearch.Length;
 
                 // Start is one character before the match, so its first character can be checked
-                // as a separator. A match at index 0 or 1 counts as starting a word without a
-                // check. At index 1 the checked character is the first one of the match itself.
-                if ((RegexMatch.Index - 1) > start)
+                // as a separator. A match at index 0 counts as starting a word without a check.
+                if ((RegexMatch.Index - 1) >= start)
                 {
                     start = RegexMatch.Index - 1;
                 }
@@ -244,11 +243,11 @@ namespace MireRex.SSMSTools2012.Support
                     setStart = true;
                 }    
 
-                // Takes the match plus one character on each side. When this reaches the end of
-                // the text, the rest is taken and the end counts as a word boundary.
-                if ((start + (RegexMatch.Length + 2)) < end)
+                // Takes the match plus one character on each side. When the match ends the text,
+                // the rest is taken and the end counts as a word boundary.
+                if ((RegexMatch.Index + RegexMatch.Length) < end)
                 {
-                    end = (RegexMatch.Length + 2);
+                    end = (RegexMatch.Index + RegexMatch.Length + 1) - start;
                 }
                 else
                 {

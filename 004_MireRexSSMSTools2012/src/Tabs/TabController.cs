@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MireRex.SSMSTools2012.SaveFiles;
 using System.Threading;
+using Thread = System.Threading.Thread;
 using Microsoft.VisualStudio.Shell;
 using EnvDTE80;
 using EnvDTE;
@@ -57,6 +58,17 @@ namespace MireRex.SSMSTools2012.Tabs
       
 	
 		
+		/// <summary>
+		/// Keeps the window events object in a field, so the handlers stay attached while the
+		/// controller lives.
+		/// </summary>
+		private void MapEvents()
+		{
+			_windowEvents = _applicationObject.Events.WindowEvents[null];
+			_windowEvents.WindowActivated += OnWindowActivated;
+			_windowEvents.WindowCreated += OnWindowCreated;
+		}
+
 		// Event Methods
 		private void OnWindowActivated(Window GotFocus, Window LostFocus)
 		{

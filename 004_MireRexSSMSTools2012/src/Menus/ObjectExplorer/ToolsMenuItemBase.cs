@@ -16,7 +16,7 @@ namespace MireRex.SSMSTools2012.Menus.ObjectExplorer
     /// <summary>
     /// Matches a node path of the form Server[..]/Database[..]/Table[..].
     /// </summary>
-    const string _regexTemplate = @"^Server\[[^\]]*\]/Database\[[^\]]*\]/Table\[[^\]]*\]$";
+    internal const string _regexTemplate = @"^Server\[[^\]]*\]/Database\[[^\]]*\]/Table\[[^\]]*\]$";
     private string _name = null;
     private string _caption = null;
     private System.Drawing.Image _icon = null;

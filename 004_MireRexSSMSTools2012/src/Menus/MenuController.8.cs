@@ -1,20 +1,18 @@
-using Microsoft.SqlServer.Management.QueryExecution;
 using Microsoft.SqlServer.Management.UI.VSIntegration;
 using Microsoft.SqlServer.Management.UI.VSIntegration.Editors;
 using Microsoft.SqlServer.Management.UI.VSIntegration.ObjectExplorer;
-using Microsoft.SqlServer.Management.UserSettingsEnum;
 using Microsoft.VisualStudio.CommandBars;
 using Microsoft.VisualStudio.Shell;
-using MireRex.SSMSTools2016.Highlights;
-using MireRex.SSMSTools2016.Support;
-using MireRex.SSMSTools2016.UI;
+using MireRex.SSMSTools2012.Highlights;
+using MireRex.SSMSTools2012.Support;
+using MireRex.SSMSTools2012.UI;
 using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 
-namespace MireRex.SSMSTools2016.Menus
+namespace MireRex.SSMSTools2012.Menus
 {
     public static partial class MenuController
     {
@@ -343,7 +341,7 @@ namespace MireRex.SSMSTools2016.Menus
         #endregion
 
         #region Dispose Window Highlights Controllers
-        // This will clean the highlights controllers, when the window is closed.
+        // This will clean the highlight and grid controllers, when the window is closed.
         public static void OnWindowClosed(String WindowName)
         {
             int index = -1;
@@ -360,6 +358,13 @@ namespace MireRex.SSMSTools2016.Menus
                     // a later lookup for the same name finds nothing.
                     _highlightControllers[index].Dispose();
                     _highlightControllers.RemoveAt(index);
+                }
+                // The window's grid controller goes too, or a script reopened under the same
+                // name would find this stale one first.
+                index = _gridResultController.FindIndex(item => item.WindowName == WindowName);
+                if (index > -1)
+                {
+                    _gridResultController.RemoveAt(index);
                 }
             }
             catch (Exception ex)
