@@ -73,7 +73,7 @@ namespace MireRex.SSMSTools2012.UI
             this._highlightConfiguration = HighlightConfiguration;
             this._gridResultController = GridResultController;
 
-            this.Icon = IconConverter.ConvertToImageSorce(Icon, this.ServiceProvider);
+            this.Icon = Support.IconConverter.ConvertToImageSorce(Icon, this.ServiceProvider);
 
             this.ShowDialog();
         }
