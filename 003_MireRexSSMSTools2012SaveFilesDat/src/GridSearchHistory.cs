@@ -24,10 +24,6 @@ namespace MireRex.SSMSTools2012.SaveFiles
         #region Private Variables
 
         private const string _defaultFileName = "GridSearchHistory.json";
-        /// <summary>
-        /// The number of texts kept; the oldest text is dropped past it.
-        /// </summary>
-        private const int _maximumSearchTexts = 20;
         private List<string> _searchTexts = new List<string>();
         private int _searchOn = GridSearchHistory.SEARCH_ON_ENTIRE_GRID;
         private int _searchMode = GridSearchHistory.SEARCH_MODE_NORMAL;
@@ -88,11 +84,6 @@ namespace MireRex.SSMSTools2012.SaveFiles
         {
             this._searchTexts.Remove(SearchText);
             this._searchTexts.Insert(0, SearchText);
-
-            if (this._searchTexts.Count > GridSearchHistory._maximumSearchTexts)
-            {
-                this._searchTexts.RemoveAt(GridSearchHistory._maximumSearchTexts);
-            }
         }
 
         /// <summary>

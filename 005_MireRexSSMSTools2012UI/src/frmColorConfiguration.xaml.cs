@@ -56,29 +56,20 @@ namespace MireRex.SSMSTools2012.UI
         }
 
         /// <summary>
-        /// Returns the rule typed in the fields, or null, after a warning, when no field is filled:
-        /// such a rule would match no tab.
+        /// Returns the rule typed in the fields.
         /// </summary>
         private WindowCondition CreateCondition()
         {
-            WindowCondition _condition = null;
+            WindowCondition condition = new WindowCondition();
 
-            if (txtServer.Text.Trim().Length == 0 && txtDatabase.Text.Trim().Length == 0 && txtUser.Text.Trim().Length == 0)
-            {
-                System.Windows.Forms.MessageBox.Show("Server, Database or User must be filled.", "Warning", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-            }
-            else
-            {
-                _condition = new WindowCondition();
-                _condition.Server = txtServer.Text.Trim();
-                _condition.Database = txtDatabase.Text.Trim();
-                _condition.User = txtUser.Text.Trim();
-                // Color.ToString gives the "#AARRGGBB" text that WindowCondition keeps.
-                _condition.BackgroundColor = cpBackgroundColor.SelectedColor.ToString();
-                _condition.TextColor = cpTextColor.SelectedColor.ToString();
-            }
+            condition.Server = txtServer.Text.Trim();
+            condition.Database = txtDatabase.Text.Trim();
+            condition.User = txtUser.Text.Trim();
+            // Color.ToString gives the "#AARRGGBB" text that WindowCondition keeps.
+            condition.BackgroundColor = cpBackgroundColor.SelectedColor.ToString();
+            condition.TextColor = cpTextColor.SelectedColor.ToString();
 
-            return _condition;
+            return condition;
         }
 
         private void dgConditions_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -91,33 +82,22 @@ namespace MireRex.SSMSTools2012.UI
 
         private void btnAdd_Click(object sender, RoutedEventArgs e)
         {
-            WindowCondition _condition = CreateCondition();
-
-            if (_condition != null)
-            {
-                _conditions.Add(_condition);
-                dgConditions.Items.Refresh();
-            }
+            _conditions.Add(CreateCondition());
+            dgConditions.Items.Refresh();
         }
 
         private void btnEdit_Click(object sender, RoutedEventArgs e)
         {
-            WindowCondition _condition = null;
-            int _index = dgConditions.SelectedIndex;
+            int index = dgConditions.SelectedIndex;
 
-            if (_index < 0)
+            if (index < 0)
             {
                 System.Windows.Forms.MessageBox.Show("Select the rule to edit.", "Warning", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
             }
             else
             {
-                _condition = CreateCondition();
-
-                if (_condition != null)
-                {
-                    _conditions[_index] = _condition;
-                    dgConditions.Items.Refresh();
-                }
+                _conditions[index] = CreateCondition();
+                dgConditions.Items.Refresh();
             }
         }
 

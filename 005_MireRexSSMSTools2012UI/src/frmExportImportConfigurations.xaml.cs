@@ -47,23 +47,23 @@ namespace MireRex.SSMSTools2012.UI
 
         private void btnExport_Click(object sender, RoutedEventArgs e)
         {
-            System.Windows.Forms.SaveFileDialog _saveFileDialog = new System.Windows.Forms.SaveFileDialog();
-            JObject _file = null;
+            System.Windows.Forms.SaveFileDialog saveFileDialog = new System.Windows.Forms.SaveFileDialog();
+            JObject file = null;
 
             try
             {
-                _saveFileDialog.Filter = _fileFilter;
-                _saveFileDialog.Title = "Export Configurations";
-                _saveFileDialog.InitialDirectory = Constants.DesktopPath;
+                saveFileDialog.Filter = _fileFilter;
+                saveFileDialog.Title = "Export Configurations";
+                saveFileDialog.InitialDirectory = Constants.DesktopPath;
 
-                if (_saveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                if (saveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    _file = new JObject();
-                    _file.Add("DefaultHeader", JObject.FromObject(_defaultHeader));
-                    _file.Add("WindowConditions", JObject.FromObject(_windowConditions));
-                    _file.Add("CRUDConfiguration", JObject.FromObject(_crudConfiguration));
-                    _file.Add("HighlightConfiguration", JObject.FromObject(_highlightConfiguration));
-                    File.WriteAllText(_saveFileDialog.FileName, _file.ToString(Formatting.Indented));
+                    file = new JObject();
+                    file.Add("DefaultHeader", JObject.FromObject(_defaultHeader));
+                    file.Add("WindowConditions", JObject.FromObject(_windowConditions));
+                    file.Add("CRUDConfiguration", JObject.FromObject(_crudConfiguration));
+                    file.Add("HighlightConfiguration", JObject.FromObject(_highlightConfiguration));
+                    File.WriteAllText(saveFileDialog.FileName, file.ToString(Formatting.Indented));
 
                     System.Windows.Forms.MessageBox.Show("Configurations exported.", "Export", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
                 }
@@ -74,49 +74,42 @@ namespace MireRex.SSMSTools2012.UI
             }
             finally
             {
-                _saveFileDialog.Dispose();
+                saveFileDialog.Dispose();
             }
         }
 
         private void btnImport_Click(object sender, RoutedEventArgs e)
         {
-            System.Windows.Forms.OpenFileDialog _openFileDialog = new System.Windows.Forms.OpenFileDialog();
-            JObject _file = null;
-            JsonSerializer _serializer = null;
+            System.Windows.Forms.OpenFileDialog openFileDialog = new System.Windows.Forms.OpenFileDialog();
+            JObject file = null;
+            JsonSerializer serializer = null;
 
             try
             {
-                _openFileDialog.Filter = _fileFilter;
-                _openFileDialog.Title = "Import Configurations";
-                _openFileDialog.InitialDirectory = Constants.DesktopPath;
+                openFileDialog.Filter = _fileFilter;
+                openFileDialog.Title = "Import Configurations";
+                openFileDialog.InitialDirectory = Constants.DesktopPath;
 
-                if (_openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    _file = JObject.Parse(File.ReadAllText(_openFileDialog.FileName));
+                    file = JObject.Parse(File.ReadAllText(openFileDialog.FileName));
 
-                    if (_file["DefaultHeader"] == null || _file["WindowConditions"] == null || _file["CRUDConfiguration"] == null || _file["HighlightConfiguration"] == null)
-                    {
-                        System.Windows.Forms.MessageBox.Show("The file does not hold the four configurations.", "Warning", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                    }
-                    else
-                    {
-                        // Replace, as the settings files are read: the imported rule list takes
-                        // the place of the current one instead of being appended to it.
-                        _serializer = JsonSerializer.Create(new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
-                        _serializer.Populate(_file["DefaultHeader"].CreateReader(), _defaultHeader);
-                        _serializer.Populate(_file["WindowConditions"].CreateReader(), _windowConditions);
-                        _serializer.Populate(_file["CRUDConfiguration"].CreateReader(), _crudConfiguration);
-                        _serializer.Populate(_file["HighlightConfiguration"].CreateReader(), _highlightConfiguration);
+                    // Replace, as the settings files are read: the imported rule list takes
+                    // the place of the current one instead of being appended to it.
+                    serializer = JsonSerializer.Create(new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
+                    serializer.Populate(file["DefaultHeader"].CreateReader(), _defaultHeader);
+                    serializer.Populate(file["WindowConditions"].CreateReader(), _windowConditions);
+                    serializer.Populate(file["CRUDConfiguration"].CreateReader(), _crudConfiguration);
+                    serializer.Populate(file["HighlightConfiguration"].CreateReader(), _highlightConfiguration);
 
-                        _defaultHeader.Save();
-                        _windowConditions.Save();
-                        _crudConfiguration.Save();
-                        // Raises OnConfigurationUpdated, so the marker buttons take the imported
-                        // colours' icons.
-                        _highlightConfiguration.Save();
+                    _defaultHeader.Save();
+                    _windowConditions.Save();
+                    _crudConfiguration.Save();
+                    // Raises OnConfigurationUpdated, so the marker buttons take the imported
+                    // colours' icons.
+                    _highlightConfiguration.Save();
 
-                        System.Windows.Forms.MessageBox.Show("Configurations imported.", "Import", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
-                    }
+                    System.Windows.Forms.MessageBox.Show("Configurations imported.", "Import", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
                 }
             }
             catch (Exception ex)
@@ -125,7 +118,7 @@ namespace MireRex.SSMSTools2012.UI
             }
             finally
             {
-                _openFileDialog.Dispose();
+                openFileDialog.Dispose();
             }
         }
 

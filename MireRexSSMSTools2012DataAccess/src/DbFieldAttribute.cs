@@ -29,11 +29,11 @@ namespace MireRex.SSMSTools2012.DataAccess
 
         public SqlDbType DataType { get; set; }
 
-        /// <summary>
-        /// When true, a NULL in the column gives the property DefaultValue.
-        /// </summary>
         public bool IsNullable { get; set; }
 
+        /// <summary>
+        /// Gets or sets the value that a NULL in the column gives the property.
+        /// </summary>
         public object DefaultValue { get; set; }
     }
 

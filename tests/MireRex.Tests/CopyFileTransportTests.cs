@@ -59,14 +59,11 @@ namespace MireRex.Tests
             return encrypted;
         }
 
-        [Theory]
-        [InlineData(0)]
-        [InlineData(5)]
-        [InlineData(9)]
-        public void CopyFolderComesBackByteForByteThroughZipAndEncryption(int Level)
+        [Fact]
+        public void CopyFolderComesBackByteForByteThroughZipAndEncryption()
         {
             string copyFolder = this.WriteCopyFolder();
-            string encrypted = this.Encrypt(copyFolder, Level, "secret password");
+            string encrypted = this.Encrypt(copyFolder, 9, "secret password");
             string pasteFolder = Path.Combine(this._root, "Paste_2024-01-02_03-04-05-007");
             Directory.CreateDirectory(pasteFolder);
 

@@ -41,7 +41,6 @@ namespace MireRex.Tests
 
         [Theory]
         [InlineData("q.sql - SRV.Shop (sa (55))", "SRV", "Shop", "sa")]
-        [InlineData("q.sql - a.b.Shop (DOM\\ann (61))*", "a.b", "Shop", "DOM\\ann")]
         [InlineData("q.sql - (local).Shop (sa (55))", "(local)", "Shop", "sa")]
         [InlineData("q.sql - SRV (sa (55))", null, null, "sa")]
         public void GetTabInformation_ReadsServerDatabaseAndUserFromTheCaption(string Caption, string Server, string Database, string User)

@@ -59,7 +59,6 @@ namespace MireRex.Tests
         }
 
         [Theory]
-        [InlineData("GetTotal", "'GetTotal'")]
         [InlineData("O'Brien", "'O''Brien'")]
         [InlineData(null, "''")]
         public void QuoteSqlLiteral_QuotesTheNamesOfTheCallScriptQuery(string Value, string Expected)

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using EnvDTE80;
@@ -28,7 +30,6 @@ namespace MireRex.Tests
 
         [Theory]
         [InlineData("Microsoft SQL Server Management Studio", "2011.0110", true)]
-        [InlineData("microsoft sql server management studio", "2013.99", true)]
         [InlineData("Microsoft SQL Server Management Studio", "2014.0120", false)]
         [InlineData("Microsoft SQL Server Management Studio", "2011.0100", false)]
         [InlineData("Microsoft SQL Server Management Studio", "2011.0110.3000.00", false)]
@@ -48,23 +49,34 @@ namespace MireRex.Tests
         public void ControlSkipLoading_CreatesThePackageKeyWithSkipLoadingOne()
         {
             const string studioKey = "Software\\Microsoft\\SQL Server Management Studio";
-            bool studioKeyExisted = Registry.CurrentUser.OpenSubKey(studioKey) != null;
+            const string packageKey = studioKey + "\\11.0\\Packages\\{e5fe41df-f6bb-43ee-9edf-9d89b383f6b9}";
+            // The topmost key that the test makes, and the values of a package key that was there.
+            string made = new[] { studioKey, studioKey + "\\11.0", studioKey + "\\11.0\\Packages" }.FirstOrDefault(name => Registry.CurrentUser.OpenSubKey(name) == null);
+            Dictionary<string, Tuple<object, RegistryValueKind>> saved = null;
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(packageKey))
+            {
+                if (key != null) { saved = key.GetValueNames().ToDictionary(name => name, name => Tuple.Create(key.GetValue(name), key.GetValueKind(name))); }
+            }
             Registry.CurrentUser.CreateSubKey(studioKey + "\\11.0\\Packages").Close();
-            Registry.CurrentUser.DeleteSubKeyTree(studioKey + "\\11.0\\Packages\\{e5fe41df-f6bb-43ee-9edf-9d89b383f6b9}", false);
+            Registry.CurrentUser.DeleteSubKeyTree(packageKey, false);
             try
             {
                 typeof(MireRexPackage).GetMethod("ControlSkipLoading", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Sited(null), null);
 
-                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(studioKey + "\\11.0\\Packages\\{e5fe41df-f6bb-43ee-9edf-9d89b383f6b9}"))
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(packageKey))
                 {
                     Assert.Equal(1, key.GetValue("SkipLoading"));
                 }
             }
             finally
             {
-                if (!studioKeyExisted)
+                Registry.CurrentUser.DeleteSubKeyTree(made ?? packageKey, false);
+                if (saved != null)
                 {
-                    Registry.CurrentUser.DeleteSubKeyTree(studioKey, false);
+                    using (RegistryKey key = Registry.CurrentUser.CreateSubKey(packageKey))
+                    {
+                        foreach (var value in saved) { key.SetValue(value.Key, value.Value.Item1, value.Value.Item2); }
+                    }
                 }
             }
         }

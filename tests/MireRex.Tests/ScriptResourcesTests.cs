@@ -3,25 +3,21 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using System.Text;
-using System.Text.RegularExpressions;
-using System.Xml.Linq;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 using MireRex.SSMSTools2012.DataAccess;
+using MireRex.SSMSTools2012.Properties;
 using MireRex.SSMSTools2012.SaveFiles.Data;
+using MireRex.SSMSTools2012.UI.Data;
 using Xunit;
 
 namespace MireRex.Tests
 {
     /// <summary>
-    /// Reads the T-SQL scripts of 004's Properties/Resources.resx from the source tree (004 does
-    /// not build here), fills them as their callers do and checks them against SQL Server 2012's
-    /// grammar and against the classes that read their rows.
+    /// Reads the T-SQL scripts of the package's resources, fills them as their callers do and
+    /// checks them against SQL Server 2012's grammar and against the classes that read their rows.
     /// </summary>
     public class ScriptResourcesTests
     {
-        private static readonly string Root = FindRoot();
-
         /// <summary>
         /// How each caller fills its script: raw names where it passes them as they are, quotes
         /// doubled where it escapes them, and the script parts that 003 builds.
@@ -96,7 +92,7 @@ namespace MireRex.Tests
         [InlineData("CopyForeignKeysColumns", typeof(CopyForeignKeysColumns))]
         [InlineData("CopyCheckConstraints", typeof(CopyCheckConstraints))]
         [InlineData("CopyTableFunctionDependencies", typeof(CopyTableFunctionDependencies))]
-        [InlineData("CRUDColumns", null)]
+        [InlineData("CRUDColumns", typeof(CRUDColumns))]
         public void ScriptReturnsTheColumnsOfItsDbFields(string Name, Type RowType)
         {
             IList<ParseError> errors;
@@ -110,44 +106,20 @@ namespace MireRex.Tests
         }
 
         /// <summary>
-        /// The DbField names of a 003 class from its SELECT_FIELDS, or, for 005's CRUDColumns
-        /// (005 does not build here), from its source.
+        /// The DbField names of the class that reads the script's rows, from its SELECT_FIELDS.
         /// </summary>
         private static IEnumerable<string> DbFieldNames(Type RowType)
         {
-            if (RowType == null)
-            {
-                string source = File.ReadAllText(Path.Combine(Root, "005_MireRexSSMSTools2012UI", "src", "Data", "CRUDColumns.cs"));
-                return Regex.Matches(source, @"\[DbField\(""(\w+)""").Cast<Match>().Select(match => match.Groups[1].Value).ToList();
-            }
-
             RuntimeHelpers.RunClassConstructor(RowType.TypeHandle);
             return ((List<DbFieldAttribute>)RowType.GetField("SELECT_FIELDS").GetValue(null)).Select(field => field.FieldName).ToList();
         }
 
         /// <summary>
-        /// The script under its name in 004's Resources.resx (a file reference of type
-        /// System.String with its encoding), filled as its caller fills it.
+        /// The script as the package reads it, filled as its caller fills it.
         /// </summary>
         private static string FilledScript(string Name)
         {
-            string resx = Path.Combine(Root, "004_MireRexSSMSTools2012", "src", "Properties", "Resources.resx");
-            XElement data = XDocument.Load(resx).Root.Elements("data").Single(element => (string)element.Attribute("name") == Name);
-            string[] reference = data.Element("value").Value.Split(';');
-
-            Assert.StartsWith("System.String,", reference[1]);
-            string file = Path.Combine(Path.GetDirectoryName(resx), reference[0].Replace('\\', Path.DirectorySeparatorChar));
-            return Fills[Name](File.ReadAllText(file, Encoding.GetEncoding(reference[2])));
-        }
-
-        private static string FindRoot()
-        {
-            string folder = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(folder, "MireRex.sln")))
-            {
-                folder = Path.GetDirectoryName(folder);
-            }
-            return folder;
+            return Fills[Name](Resources.ResourceManager.GetString(Name, Resources.Culture));
         }
     }
 }

@@ -11,6 +11,7 @@ namespace MireRex.Tests
     /// live in the user's settings folder: each test puts back what it found there. WindowCondition
     /// and HighlightConfiguration hold WPF brushes and cannot load under Mono.
     /// </summary>
+    [Collection("UserSettings")]
     public class SettingsTests
     {
         /// <summary>
@@ -98,17 +99,6 @@ namespace MireRex.Tests
                 Assert.Equal(GridSearchHistory.SEARCH_MODE_REGEX, loaded.SearchMode);
                 Assert.True(loaded.IsMatchCase && loaded.IsWholeWord);
             }
-        }
-
-        [Fact]
-        public void GridSearchHistoryKeepsTheTwentyMostRecentTexts()
-        {
-            var history = new GridSearchHistory();
-            for (int i = 0; i < 21; i++) { history.AddSearchText(i.ToString()); }
-
-            Assert.Equal(20, history.SearchTexts.Count);
-            Assert.Equal("20", history.SearchTexts.First());
-            Assert.Equal("1", history.SearchTexts.Last());
         }
     }
 }

@@ -34,7 +34,9 @@ namespace MireRex.Tests
         [Fact]
         public void InstallWritesTheRegistrationFilesAndUninstallRemovesThem()
         {
-            bool created = !Directory.Exists(ProgramFiles);
+            // The topmost folder that the test makes, none when the Extensions folder is there.
+            string made = Directory.Exists(Extensions) ? null : Extensions;
+            while (made != null && !Directory.Exists(Path.GetDirectoryName(made))) { made = Path.GetDirectoryName(made); }
             Directory.CreateDirectory(Extensions);
             try
             {
@@ -60,19 +62,27 @@ namespace MireRex.Tests
             finally
             {
                 if (Directory.Exists(AddIn)) Directory.Delete(AddIn, true);
-                if (created) Directory.Delete(ProgramFiles, true);
+                if (made != null) Directory.Delete(made, true);
             }
         }
 
         [Fact]
         public void InstallWithoutAnExtensionsFolderWritesNothing()
         {
-            Assert.False(Directory.Exists(ProgramFiles));
+            // Extensions folders that are there are moved aside for the test and put back.
+            string[] aside = new[] { Extensions, Extensions.Replace(" (x86)", "") }.Where(Directory.Exists).ToArray();
+            foreach (string folder in aside) Directory.Move(folder, folder + ".aside");
+            try
+            {
+                RunSetup("1");
 
-            RunSetup("1");
-
-            Assert.False(Directory.Exists(ProgramFiles));
-            Assert.False(Directory.Exists("/Program Files/Microsoft SQL Server"));
+                Assert.False(Directory.Exists(Extensions));
+                Assert.False(Directory.Exists(Extensions.Replace(" (x86)", "")));
+            }
+            finally
+            {
+                foreach (string folder in aside) Directory.Move(folder + ".aside", folder);
+            }
         }
     }
 }

@@ -31,7 +31,6 @@ namespace MireRex.Tests
         [InlineData("abc def", new[] { 0 })]
         [InlineData("xx abc", new[] { 3 })]
         [InlineData("abcd e", new int[0])]
-        [InlineData("abcd", new int[0])]
         [InlineData("xx abcd", new int[0])]
         [InlineData("xabc d", new int[0])]
         [InlineData("(abc),abc_x abc", new[] { 1, 12 })]

@@ -68,7 +68,7 @@ namespace MireRex.SSMSTools2012.Menus
 		/// Every button the creators add, kept so that their Click handlers live as long as the
 		/// add-in does.
 		/// </summary>
-		private static List<CommandBarButton> _buttons = new List<CommandBarButton>();
+		private static List<CommandBarButton> _buttons = null;
 
 		/// <summary>
 		/// The script editor markers come as ten apply buttons and ten remove buttons, numbered one

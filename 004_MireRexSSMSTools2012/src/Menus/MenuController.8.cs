@@ -341,7 +341,7 @@ namespace MireRex.SSMSTools2012.Menus
         #endregion
 
         #region Dispose Window Highlights Controllers
-        // This will clean the highlight and grid controllers, when the window is closed.
+        // This will clean the highlights controllers, when the window is closed.
         public static void OnWindowClosed(String WindowName)
         {
             int index = -1;
@@ -358,13 +358,6 @@ namespace MireRex.SSMSTools2012.Menus
                     // a later lookup for the same name finds nothing.
                     _highlightControllers[index].Dispose();
                     _highlightControllers.RemoveAt(index);
-                }
-                // The window's grid controller goes too, or a script reopened under the same
-                // name would find this stale one first.
-                index = _gridResultController.FindIndex(item => item.WindowName == WindowName);
-                if (index > -1)
-                {
-                    _gridResultController.RemoveAt(index);
                 }
             }
             catch (Exception ex)

@@ -69,6 +69,7 @@ namespace MireRex.SSMSTools2012.Menus
                     _highlightControllers = new List<HighlightController>();
                     _gridResultController = new List<GridResultController>();
                     _oemController = new List<ObjectExplorerMenuController>();
+                    _buttons = new List<CommandBarButton>();
                     _oeThreeViewController = new ObjectExplorerTreeViewController();
                     _crudConditions = new CRUDConfiguration();
 

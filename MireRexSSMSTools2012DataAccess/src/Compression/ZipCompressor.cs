@@ -23,11 +23,10 @@ namespace MireRex.SSMSTools2012.DataAccess.Compression
         #region Public Methods
 
         /// <summary>
-        /// Zips a file, or every file under a folder. The entries are named relative to the
-        /// folder when OnlyContentsOfFolder is true, otherwise they start with the folder's name.
-        /// Level goes from 0 (stored) to 9 (smallest); the zip format of the framework has three
-        /// steps: 0 stores, 1 to 5 compress fast, 6 and above compress best. Returns false when
-        /// the output exists and OverrideFile is false.
+        /// Zips every file under a folder, the entries named relative to the folder. Level goes
+        /// from 0 (stored) to 9 (smallest); the zip format of the framework has three steps: 0
+        /// stores, 1 to 5 compress fast, 6 and above compress best. Returns false when the output
+        /// exists and OverrideFile is false.
         /// </summary>
         public bool Compress(string FolderOrFile, string OutputFile, int Level, bool OverrideFile, bool OnlyContentsOfFolder)
         {
@@ -38,20 +37,8 @@ namespace MireRex.SSMSTools2012.DataAccess.Compression
 
             try
             {
-                if (File.Exists(FolderOrFile))
-                {
-                    files = new string[] { FolderOrFile };
-                    root = Path.GetDirectoryName(Path.GetFullPath(FolderOrFile));
-                }
-                else
-                {
-                    files = Directory.GetFiles(FolderOrFile, "*", SearchOption.AllDirectories);
-                    root = Path.GetFullPath(FolderOrFile).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
-                    if (!OnlyContentsOfFolder)
-                    {
-                        root = Path.GetDirectoryName(root);
-                    }
-                }
+                files = Directory.GetFiles(FolderOrFile, "*", SearchOption.AllDirectories);
+                root = Path.GetFullPath(FolderOrFile).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
 
                 if (File.Exists(OutputFile))
                 {

@@ -10,8 +10,8 @@ namespace Microsoft.VisualStudio.PlatformUI.Shell
     public class View : DependencyObject
     {
         /// <summary>
-        /// Gets or sets the content of the window.
+        /// Gets the content of the window.
         /// </summary>
-        public object Content { get; set; }
+        public object Content { get; }
     }
 }

@@ -1,6 +1,6 @@
 -- CopyTables: the user tables of the database, for the copy wizard (CopyTables.ToList).
 -- string.Format puts at placeholder 0 the INSERT of the table selected in the editor into
--- #tblSelectedTables, or nothing; that table comes first as IS_SELECTED.
+-- #tblSelectedTables, or nothing; that table is marked by IS_SELECTED.
 SET NOCOUNT ON;
 
 CREATE TABLE #tblSelectedTables (TABLE_SCHEMA NVARCHAR(128) COLLATE DATABASE_DEFAULT, TABLE_NAME NVARCHAR(128) COLLATE DATABASE_DEFAULT);
