@@ -1,6 +1,7 @@
 // Stand-in for the SSMS 2012 host class ObjectExplorerService (not the product's code): it holds
 // the Object Explorer tree in the private field objectExplorerTree, which the add-in reads by
 // reflection. The nodes of the tree that are Object Explorer nodes implement INodeInformation.
+// The host makes it over its tree (the constructor).
 using System.Windows.Forms;
 using Microsoft.SqlServer.Management.UI.VSIntegration.ObjectExplorer;
 

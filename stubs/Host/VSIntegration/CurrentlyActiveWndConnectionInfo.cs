@@ -1,4 +1,5 @@
 // Stand-in for the SSMS 2012 host class CurrentlyActiveWndConnectionInfo (not the product's code).
+// The host makes it with the window's connection; here a test does.
 using Microsoft.SqlServer.Management.Smo.RegSvrEnum;
 
 namespace Microsoft.SqlServer.Management.UI.VSIntegration.Editors

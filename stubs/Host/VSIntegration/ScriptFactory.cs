@@ -1,6 +1,6 @@
 // Stand-in for the SSMS 2012 host class ScriptFactory (not the product's code): the host sets the
-// connection of the active query window, the add-in reads it; it finds the editor control of the
-// active document frame through the shell's selection service.
+// connection of the active query window (here a test sets it up), the add-in reads it; it finds
+// the editor control of the active document frame through the shell's selection service.
 using Microsoft.VisualStudio.Shell.Interop;
 
 namespace Microsoft.SqlServer.Management.UI.VSIntegration.Editors

@@ -1,6 +1,7 @@
 // Stand-in of the SSMS 2012 host: the script window's editor control and the controls between it
 // and the results grids (SQLEditors.dll, not the product's code). Add-ins reach each one through
-// the private field of the one before, so these hold only those fields.
+// the private field of the one before, so these hold only those fields. Their constructors are
+// where the host builds the chain; here a test does.
 using System.Collections;
 using Microsoft.SqlServer.Management.UI.Grid;
 
