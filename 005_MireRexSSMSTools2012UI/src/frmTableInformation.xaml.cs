@@ -24,14 +24,10 @@ namespace MireRex.SSMSTools2012.UI
 
         /// <summary>
         /// Runs the eight scripts for the table and shows their rows; the scripts take the names
-        /// inside N'...', so their quotes are doubled. An unknown table throws before the window
-        /// opens.
+        /// as the parameters @Schema and @Table. An unknown table throws before the window opens.
         /// </summary>
         public void StartWindow(Microsoft.VisualStudio.Shell.Package Package, System.Drawing.Icon Icon, string ConnectionString, string Schema, string Table, string MainTableInformation, string Columns, string PrimaryKey, string ForeignKeys, string CheckConstraints, string Indexes, string IndexesColumns, string Triggers)
         {
-            string schema = Schema.Replace("'", "''");
-            string table = Table.Replace("'", "''");
-
             _package = Package;
             this.Icon = IconConverter.ConvertToImageSorce(Icon, ServiceProvider);
 
@@ -39,7 +35,7 @@ namespace MireRex.SSMSTools2012.UI
             {
                 connection.Open();
 
-                using (SqlCommand command = new SqlCommand(string.Format(MainTableInformation, schema, table), connection))
+                using (SqlCommand command = TICommand.Create(MainTableInformation, connection, Schema, Table))
                 using (SqlDataReader reader = command.ExecuteReader())
                 {
                     if (!reader.Read())
@@ -55,13 +51,13 @@ namespace MireRex.SSMSTools2012.UI
                     lblRowCount.Content = reader["RowCount"];
                 }
 
-                grdColumns.ItemsSource = ReadRows<TIColumns>(connection, string.Format(Columns, schema, table));
-                grdPrimaryKey.ItemsSource = ReadRows<TIPrimaryKey>(connection, string.Format(PrimaryKey, schema, table));
-                grdForeignKeys.ItemsSource = ReadRows<TIForeignKeys>(connection, string.Format(ForeignKeys, schema, table));
-                grdCheckConstraints.ItemsSource = ReadRows<TICheckConstraints>(connection, string.Format(CheckConstraints, schema, table));
-                grdIndexes.ItemsSource = ReadRows<TIIndexes>(connection, string.Format(Indexes, schema, table));
-                grdIndexesColumns.ItemsSource = ReadRows<TIIndexesColumns>(connection, string.Format(IndexesColumns, schema, table));
-                grdTriggers.ItemsSource = ReadRows<TITriggers>(connection, string.Format(Triggers, schema, table));
+                grdColumns.ItemsSource = ReadRows<TIColumns>(connection, Columns, Schema, Table);
+                grdPrimaryKey.ItemsSource = ReadRows<TIPrimaryKey>(connection, PrimaryKey, Schema, Table);
+                grdForeignKeys.ItemsSource = ReadRows<TIForeignKeys>(connection, ForeignKeys, Schema, Table);
+                grdCheckConstraints.ItemsSource = ReadRows<TICheckConstraints>(connection, CheckConstraints, Schema, Table);
+                grdIndexes.ItemsSource = ReadRows<TIIndexes>(connection, Indexes, Schema, Table);
+                grdIndexesColumns.ItemsSource = ReadRows<TIIndexesColumns>(connection, IndexesColumns, Schema, Table);
+                grdTriggers.ItemsSource = ReadRows<TITriggers>(connection, Triggers, Schema, Table);
             }
 
             this.ShowDialog();
@@ -71,12 +67,12 @@ namespace MireRex.SSMSTools2012.UI
         /// One T per row, each result column set on the property of the same name; NULL leaves
         /// the property's default.
         /// </summary>
-        private static List<T> ReadRows<T>(SqlConnection Connection, string Script) where T : new()
+        private static List<T> ReadRows<T>(SqlConnection Connection, string Script, string Schema, string Table) where T : new()
         {
             List<T> result = new List<T>();
             PropertyInfo property = null;
 
-            using (SqlCommand command = new SqlCommand(Script, Connection))
+            using (SqlCommand command = TICommand.Create(Script, Connection, Schema, Table))
             using (SqlDataReader reader = command.ExecuteReader())
             {
                 while (reader.Read())

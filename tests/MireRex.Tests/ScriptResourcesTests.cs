@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -9,6 +10,7 @@ using System.Xml.Linq;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 using MireRex.SSMSTools2012.DataAccess;
 using MireRex.SSMSTools2012.SaveFiles.Data;
+using MireRex.SSMSTools2012.UI.TableInformationModel;
 using Xunit;
 
 namespace MireRex.Tests
@@ -43,14 +45,14 @@ namespace MireRex.Tests
             { "CopyTableFunctionDependencies", s => string.Format(s, "dbo", "Orders") },
             { "CRUDColumns", s => string.Format(s, "dbo", "Orders") },
             { "ProcedureAndFunctionInfo", s => string.Format(s, "''", "'Get''Total'") },
-            { "MainTableInformation", s => string.Format(s, "dbo", "Order''s") },
-            { "TableInformationColumns", s => string.Format(s, "dbo", "Order''s") },
-            { "TableInformationPrimaryKey", s => string.Format(s, "dbo", "Order''s") },
-            { "TableInformationForeignKeys", s => string.Format(s, "dbo", "Order''s") },
-            { "TableInformationCheckConstraints", s => string.Format(s, "dbo", "Order''s") },
-            { "TableInformationIndexes", s => string.Format(s, "dbo", "Order''s") },
-            { "TableInformationIndexesColumns", s => string.Format(s, "dbo", "Order''s") },
-            { "TableInformationTriggers", s => string.Format(s, "", "Order''s") },
+            { "MainTableInformation", s => s },
+            { "TableInformationColumns", s => s },
+            { "TableInformationPrimaryKey", s => s },
+            { "TableInformationForeignKeys", s => s },
+            { "TableInformationCheckConstraints", s => s },
+            { "TableInformationIndexes", s => s },
+            { "TableInformationIndexesColumns", s => s },
+            { "TableInformationTriggers", s => s },
             { "PasteCreateAssembly", s => s },
             { "PasteCollationDiscovery", s => string.Format(s, new object[] { "dbo", "Orders" }.Concat(CopyTablesColumns.GetCollationDiscoveryColumnScript(
                 new List<CopyTablesColumns> { new CopyTablesColumns { ColumnName = "Name" }, new CopyTablesColumns { ColumnName = "O'Brien" } })).ToArray()) },
@@ -80,6 +82,49 @@ namespace MireRex.Tests
             new TSql110Parser(true).Parse(new StringReader(FilledScript(Name)), out errors);
 
             Assert.Empty(errors.Select(error => error.Line + ": " + error.Message));
+        }
+
+        public static IEnumerable<object[]> TableInformationScriptNames
+        {
+            get { return ScriptNames.Where(name => ((string)name[0]).Contains("TableInformation")); }
+        }
+
+        /// <summary>
+        /// A table information script declares no variable: it reads the schema and the table from
+        /// exactly the two parameters that the window's command carries with the names as they are.
+        /// </summary>
+        [Theory]
+        [MemberData(nameof(TableInformationScriptNames))]
+        public void TableInformationScriptReadsTheParametersOfTheWindowsCommand(string Name)
+        {
+            IList<ParseError> errors;
+            string script = FilledScript(Name);
+            Variables variables = new Variables();
+            new TSql110Parser(true).Parse(new StringReader(script), out errors).Accept(variables);
+
+            using (SqlCommand command = TICommand.Create(script, null, "dbo", "Order's"))
+            {
+                Assert.Equal(script, command.CommandText);
+                Assert.Equal(new[] { "@Schema=dbo", "@Table=Order's" }, command.Parameters.Cast<SqlParameter>().Select(parameter => parameter.ParameterName + "=" + parameter.Value));
+                Assert.Equal(new[] { "@Schema", "@Table" }, variables.Used.Distinct().OrderBy(name => name));
+            }
+            Assert.Equal(0, variables.Declared);
+        }
+
+        private sealed class Variables : TSqlFragmentVisitor
+        {
+            public readonly List<string> Used = new List<string>();
+            public int Declared = 0;
+
+            public override void Visit(VariableReference Node)
+            {
+                Used.Add(Node.Name);
+            }
+
+            public override void Visit(DeclareVariableElement Node)
+            {
+                Declared++;
+            }
         }
 
         [Theory]

@@ -776,7 +776,7 @@ namespace MireRex.SSMSTools2012.Menus
                         findText = docTextSelection.Text;
                         DataServerFunctions.GetOnlyTheObject(ref findText);
                         // The table name comes from the last part of the selected name. The schema
-                        // is empty when the user typed only the table name.
+                        // is dbo when the user typed only the table name.
                         DataServerFunctions.SplitObject(findText, out selectedDatabaseName, out schemaName, out tableName);
 
                         //Get the database

@@ -1,11 +1,6 @@
 -- TableInformationColumns: the columns of the table in column order (TIColumns), for the table
 -- information window. The flags read YES or NO.
--- string.Format puts the schema (empty when none was typed) at placeholder 0 and the table at 1,
--- each with its quotes doubled.
-DECLARE @objectID AS INT;
-
-SET @objectID = OBJECT_ID(CASE WHEN N'{0}' = N'' THEN QUOTENAME(N'{1}') ELSE QUOTENAME(N'{0}') + N'.' + QUOTENAME(N'{1}') END);
-
+-- The schema and the table come as the parameters @Schema and @Table.
 SELECT
     [C].[name] AS [ColumnName],
     CASE
@@ -24,5 +19,5 @@ SELECT
 FROM sys.columns [C]
     INNER JOIN sys.types [TY] ON [TY].[user_type_id] = [C].[user_type_id]
     LEFT JOIN sys.default_constraints [DC] ON [DC].[object_id] = [C].[default_object_id]
-WHERE [C].[object_id] = @objectID
+WHERE [C].[object_id] = OBJECT_ID(QUOTENAME(@Schema) + N'.' + QUOTENAME(@Table))
 ORDER BY [C].[column_id];

@@ -1,12 +1,7 @@
 -- TableInformationForeignKeys: one row per column of each foreign key of the table, in key order
 -- (TIForeignKeys), for the table information window. The referenced key is the unique index the
 -- foreign key relies on; the rules read as NO ACTION, CASCADE, SET NULL or SET DEFAULT.
--- string.Format puts the schema (empty when none was typed) at placeholder 0 and the table at 1,
--- each with its quotes doubled.
-DECLARE @objectID AS INT;
-
-SET @objectID = OBJECT_ID(CASE WHEN N'{0}' = N'' THEN QUOTENAME(N'{1}') ELSE QUOTENAME(N'{0}') + N'.' + QUOTENAME(N'{1}') END);
-
+-- The schema and the table come as the parameters @Schema and @Table.
 SELECT
     SCHEMA_NAME([FK].[schema_id]) AS [ForeignKeySchema],
     [FK].[name] AS [ForeignKeyName],
@@ -29,5 +24,5 @@ FROM sys.foreign_keys [FK]
     INNER JOIN sys.objects [RT] ON [RT].[object_id] = [FK].[referenced_object_id]
     INNER JOIN sys.columns [RC] ON [RC].[object_id] = [FKC].[referenced_object_id] AND [RC].[column_id] = [FKC].[referenced_column_id]
     LEFT JOIN sys.indexes [RI] ON [RI].[object_id] = [FK].[referenced_object_id] AND [RI].[index_id] = [FK].[key_index_id]
-WHERE [FK].[parent_object_id] = @objectID
+WHERE [FK].[parent_object_id] = OBJECT_ID(QUOTENAME(@Schema) + N'.' + QUOTENAME(@Table))
 ORDER BY [FK].[name], [FKC].[constraint_column_id];

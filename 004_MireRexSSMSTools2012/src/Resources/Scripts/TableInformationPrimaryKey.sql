@@ -1,11 +1,6 @@
 -- TableInformationPrimaryKey: the primary key columns of the table in key order (TIPrimaryKey),
 -- for the table information window.
--- string.Format puts the schema (empty when none was typed) at placeholder 0 and the table at 1,
--- each with its quotes doubled.
-DECLARE @objectID AS INT;
-
-SET @objectID = OBJECT_ID(CASE WHEN N'{0}' = N'' THEN QUOTENAME(N'{1}') ELSE QUOTENAME(N'{0}') + N'.' + QUOTENAME(N'{1}') END);
-
+-- The schema and the table come as the parameters @Schema and @Table.
 SELECT
     SCHEMA_NAME([KC].[schema_id]) AS [PimaryKeySchema],
     [KC].[name] AS [PimaryKeyName],
@@ -17,5 +12,5 @@ FROM sys.key_constraints [KC]
     INNER JOIN sys.objects [O] ON [O].[object_id] = [KC].[parent_object_id]
     INNER JOIN sys.index_columns [IC] ON [IC].[object_id] = [KC].[parent_object_id] AND [IC].[index_id] = [KC].[unique_index_id]
     INNER JOIN sys.columns [C] ON [C].[object_id] = [IC].[object_id] AND [C].[column_id] = [IC].[column_id]
-WHERE [KC].[parent_object_id] = @objectID AND [KC].[type] = 'PK'
+WHERE [KC].[parent_object_id] = OBJECT_ID(QUOTENAME(@Schema) + N'.' + QUOTENAME(@Table)) AND [KC].[type] = 'PK'
 ORDER BY [IC].[key_ordinal];

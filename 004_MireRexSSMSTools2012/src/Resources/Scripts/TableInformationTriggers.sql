@@ -1,12 +1,7 @@
 -- TableInformationTriggers: the triggers of the table (TITriggers), for the table information
 -- window. The flags read YES or NO, the events are listed with commas and the dates read
 -- yyyy-mm-dd hh:mi:ss.
--- string.Format puts the schema (empty when none was typed) at placeholder 0 and the table at 1,
--- each with its quotes doubled.
-DECLARE @objectID AS INT;
-
-SET @objectID = OBJECT_ID(CASE WHEN N'{0}' = N'' THEN QUOTENAME(N'{1}') ELSE QUOTENAME(N'{0}') + N'.' + QUOTENAME(N'{1}') END);
-
+-- The schema and the table come as the parameters @Schema and @Table.
 SELECT
     SCHEMA_NAME([O].[schema_id]) AS [TableSchema],
     [O].[name] AS [TableName],
@@ -20,5 +15,5 @@ SELECT
     CONVERT(NVARCHAR(30), [TR].[modify_date], 120) AS [TriggerModifyDate]
 FROM sys.triggers [TR]
     INNER JOIN sys.objects [O] ON [O].[object_id] = [TR].[parent_id]
-WHERE [TR].[parent_id] = @objectID
+WHERE [TR].[parent_id] = OBJECT_ID(QUOTENAME(@Schema) + N'.' + QUOTENAME(@Table))
 ORDER BY [TR].[name];
