@@ -3,7 +3,7 @@ namespace MireRex.SSMSTools2012.UI
     /// <summary>
     /// Values are explicit where listed; Procedure is 3, leaving 2 unused.
     /// </summary>
-    internal enum CRUDObjectType : byte
+    public enum CRUDObjectType : byte
     {
         View,
         Function,

@@ -1,5 +1,7 @@
 using System;
 using System.Windows;
+using System.Windows.Controls;
+using MireRex.SSMSTools2012.UI.Data;
 using MireRex.SSMSTools2012.UI.Support;
 using MireRex.SSMSTools2012.SaveFiles;
 
@@ -21,17 +23,18 @@ namespace MireRex.SSMSTools2012.UI
         private string[] _fileList = null;
 
         /// <summary>
-        /// Reads the table's columns and the database's types at once, so a connection failure or
-        /// an unknown table surfaces to the caller before the window opens. The schemas script is
-        /// not needed: the schema comes with the table.
+        /// Reads the table's columns and the database's schemas and types at once, so a connection
+        /// failure or an unknown table surfaces to the caller before the window opens.
         /// </summary>
         public frmCRUDCreation(ref CRUDConfiguration CRUDConfiguration, ref DefaultHeader DefaultHeader, string ConnectionString, string SchemaName, string TableName, string CRUDColumnsScript, string SchemasScript, string TypesScript)
         {
             frmCRUDCreationMVVM mvvmData = null;
 
             InitializeComponent();
+            // The object types are there before the binding selects Read's.
+            cboReadObjectType.ItemsSource = Enum.GetValues(typeof(CRUDObjectType));
 
-            mvvmData = new frmCRUDCreationMVVM(CRUDConfiguration, DefaultHeader, ConnectionString, SchemaName, TableName, CRUDColumnsScript, TypesScript);
+            mvvmData = new frmCRUDCreationMVVM(CRUDConfiguration, DefaultHeader, ConnectionString, SchemaName, TableName, CRUDColumnsScript, SchemasScript, TypesScript);
             mvvmData.LoadLists();
             this.DataContext = mvvmData;
 
@@ -80,6 +83,27 @@ namespace MireRex.SSMSTools2012.UI
             {
                 System.Windows.Forms.MessageBox.Show(ex.Message, "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
             }
+        }
+
+        /// <summary>
+        /// Each list holds clones of its own, so the row stands in one list only.
+        /// </summary>
+        private void btnRemove_Click(object sender, RoutedEventArgs e)
+        {
+            CRUDColumns row = (CRUDColumns)((FrameworkElement)sender).DataContext;
+
+            MVVMData.CreateList.Remove(row);
+            MVVMData.ReadList.Remove(row);
+            MVVMData.UpdateList.Remove(row);
+            MVVMData.DeleteList.Remove(row);
+        }
+
+        /// <summary>
+        /// The rows do not tell of their changes, so Read's Remove buttons are read again.
+        /// </summary>
+        private void cboReadObjectType_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            lstRead.Items.Refresh();
         }
 
         private void btnCancel_Click(object sender, RoutedEventArgs e)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -11,9 +12,10 @@ using MireRex.SSMSTools2012.UI.Support;
 namespace MireRex.SSMSTools2012.UI
 {
     /// <summary>
-    /// Holds the state of one CRUD generation for a table: its columns and the database's types
-    /// read from the server, the CRUD types chosen, and writes one CREATE PROCEDURE script per
-    /// chosen type. Values reach the procedures as parameters; names are quoted with brackets.
+    /// Holds the state of one CRUD generation for a table: its columns, the database's schemas and
+    /// types read from the server, the CRUD types chosen with one parameter list each, the object
+    /// type of Read and the schema of the routines, and writes one script per chosen type. Values
+    /// reach the routines as parameters; names are quoted with brackets.
     /// </summary>
     public class frmCRUDCreationMVVM
     {
@@ -25,10 +27,19 @@ namespace MireRex.SSMSTools2012.UI
         private String _schemaName = null;
         private String _tableName = null;
         private String _crudColumnsScript = null;
+        private String _schemasScript = null;
         private String _typesScript = null;
 
         private List<CRUDColumns> _columnsList = null;
         private List<DataType> _typeList = null;
+        private List<String> _schemaList = null;
+        private String _targetSchema = null;
+        private CRUDObjectType _readObjectType = CRUDObjectType.Procedure;
+
+        private ObservableCollection<CRUDColumns> _createList = null;
+        private ObservableCollection<CRUDColumns> _readList = null;
+        private ObservableCollection<CRUDColumns> _updateList = null;
+        private ObservableCollection<CRUDColumns> _deleteList = null;
 
         private Boolean _createSelected = true;
         private Boolean _readSelected = true;
@@ -39,7 +50,7 @@ namespace MireRex.SSMSTools2012.UI
 
         #region CONSTRUCTOR
 
-        public frmCRUDCreationMVVM(CRUDConfiguration CRUDConfiguration, DefaultHeader DefaultHeader, String ConnectionString, String SchemaName, String TableName, String CRUDColumnsScript, String TypesScript)
+        public frmCRUDCreationMVVM(CRUDConfiguration CRUDConfiguration, DefaultHeader DefaultHeader, String ConnectionString, String SchemaName, String TableName, String CRUDColumnsScript, String SchemasScript, String TypesScript)
         {
             _crudConfiguration = CRUDConfiguration;
             _defaultHeader = DefaultHeader;
@@ -47,17 +58,80 @@ namespace MireRex.SSMSTools2012.UI
             _schemaName = SchemaName;
             _tableName = TableName;
             _crudColumnsScript = CRUDColumnsScript;
+            _schemasScript = SchemasScript;
             _typesScript = TypesScript;
+            _targetSchema = SchemaName;
         }
 
         #endregion
 
         #region PROPERTIES
 
+        /// <summary>
+        /// Setting the columns makes each CRUD type's parameter list anew from clones of them.
+        /// </summary>
         public List<CRUDColumns> ColumnsList
         {
             get { return _columnsList; }
-            set { _columnsList = value; }
+            set
+            {
+                _columnsList = value;
+                _createList = NewParameterList(CRUDType.Create);
+                _readList = NewParameterList(CRUDType.Read);
+                _updateList = NewParameterList(CRUDType.Update);
+                _deleteList = NewParameterList(CRUDType.Delete);
+            }
+        }
+
+        public ObservableCollection<CRUDColumns> CreateList
+        {
+            get { return _createList; }
+        }
+
+        public ObservableCollection<CRUDColumns> ReadList
+        {
+            get { return _readList; }
+        }
+
+        public ObservableCollection<CRUDColumns> UpdateList
+        {
+            get { return _updateList; }
+        }
+
+        public ObservableCollection<CRUDColumns> DeleteList
+        {
+            get { return _deleteList; }
+        }
+
+        /// <summary>
+        /// The schemas the routines can be made in: the table's own first, then those of the
+        /// database that are not Microsoft's.
+        /// </summary>
+        public List<String> SchemaList
+        {
+            get { return _schemaList; }
+        }
+
+        public String TargetSchema
+        {
+            get { return _targetSchema; }
+            set { _targetSchema = value; }
+        }
+
+        /// <summary>
+        /// A view takes no parameters, so the rows of Read's list follow whether it is one.
+        /// </summary>
+        public CRUDObjectType ReadObjectType
+        {
+            get { return _readObjectType; }
+            set
+            {
+                _readObjectType = value;
+                foreach (CRUDColumns item in _readList)
+                {
+                    item.IsReadOutputTypeView = (value == CRUDObjectType.View);
+                }
+            }
         }
 
         /// <summary>
@@ -98,15 +172,17 @@ namespace MireRex.SSMSTools2012.UI
         #region PUBLIC METHODS
 
         /// <summary>
-        /// Reads the table's columns and the database's types. The CRUDColumns script takes the
-        /// names inside N'...', so their quotes are doubled.
+        /// Reads the table's columns and the database's schemas and types. The CRUDColumns script
+        /// takes the names inside N'...', so their quotes are doubled.
         /// </summary>
         public void LoadLists()
         {
             try
             {
-                _columnsList = new CRUDColumns(_connectionString, _crudColumnsScript).ToList(_schemaName.Replace("'", "''"), _tableName.Replace("'", "''"));
+                ColumnsList = new CRUDColumns(_connectionString, _crudColumnsScript).ToList(_schemaName.Replace("'", "''"), _tableName.Replace("'", "''"));
                 _typeList = new DataType(_connectionString, _typesScript).ToList();
+                _schemaList = new List<String> { _schemaName };
+                _schemaList.AddRange(new Schema(_connectionString, _schemasScript).ToList().FindAll(item => !item.IsMicrosoftSchema && item.SchemaName != _schemaName).Select(item => item.SchemaName));
 
                 if (_columnsList.Count == 0)
                 {
@@ -121,8 +197,9 @@ namespace MireRex.SSMSTools2012.UI
 
         /// <summary>
         /// Writes the script of each chosen CRUD type into the program's temporary folder, one
-        /// file each, and returns their paths. Every script is made before any file is written, so
-        /// a type that cannot be made leaves no file behind.
+        /// file each named by the routine's schema, name and object type, and returns their
+        /// paths. Every script is made before any file is written, so a type that cannot be made
+        /// leaves no file behind.
         /// </summary>
         public String[] GenerateFiles()
         {
@@ -136,7 +213,7 @@ namespace MireRex.SSMSTools2012.UI
                 {
                     if (IsSelected(type))
                     {
-                        fileName = String.Format("{0}.{1}.{2}.sql", _schemaName, GetProcedureName(type), CRUDObjectType.Procedure);
+                        fileName = String.Format("{0}.{1}.{2}.sql", _targetSchema, GetProcedureName(type), GetObjectType(type));
                         foreach (char invalidChar in Path.GetInvalidFileNameChars())
                         {
                             fileName = fileName.Replace(invalidChar, '_');
@@ -210,49 +287,91 @@ namespace MireRex.SSMSTools2012.UI
             }
         }
 
+        private CRUDObjectType GetObjectType(CRUDType Type)
+        {
+            return (Type == CRUDType.Read) ? _readObjectType : CRUDObjectType.Procedure;
+        }
+
+        private ObservableCollection<CRUDColumns> GetParameterList(CRUDType Type)
+        {
+            switch (Type)
+            {
+                case CRUDType.Create:
+                    return _createList;
+                case CRUDType.Read:
+                    return _readList;
+                case CRUDType.Update:
+                    return _updateList;
+                default:
+                    return _deleteList;
+            }
+        }
+
         /// <summary>
-        /// The header and the CREATE PROCEDURE script: Create inserts the columns that take a
-        /// value (not identity, computed or rowversion), nullable ones defaulting to NULL; Read,
-        /// Update and Delete work on the row of the primary key given.
+        /// Clones of the columns that a CRUD type takes as parameters: Create those that take a
+        /// value (not identity, computed or rowversion), Update the keys and those, Read and
+        /// Delete the keys.
+        /// </summary>
+        private ObservableCollection<CRUDColumns> NewParameterList(CRUDType Type)
+        {
+            Predicate<CRUDColumns> takesValue = item => !item.IsIdentity && !item.IsComputed && item.DataType != "TIMESTAMP";
+            List<CRUDColumns> parameters = null;
+
+            switch (Type)
+            {
+                case CRUDType.Create:
+                    parameters = _columnsList.FindAll(takesValue);
+                    break;
+                case CRUDType.Update:
+                    parameters = _columnsList.FindAll(item => item.IsKey || takesValue(item));
+                    break;
+                default:
+                    parameters = _columnsList.FindAll(item => item.IsKey);
+                    break;
+            }
+
+            return new ObservableCollection<CRUDColumns>(parameters.Select(item => item.Clone()));
+        }
+
+        /// <summary>
+        /// The header and the script of the routine, made from what stays in the type's list:
+        /// Create inserts its columns, nullable ones defaulting to NULL; Update sets its columns
+        /// that are not keys; Read, Update and Delete work on the row of the keys given. Read is
+        /// a view (no parameters, every row), an inline table function or a procedure.
         /// </summary>
         private String GetScript(CRUDType Type)
         {
             StringBuilder script = new StringBuilder(_defaultHeader.CompleteHeader);
             String table = QuoteName(_schemaName) + "." + QuoteName(_tableName);
-            List<CRUDColumns> keys = _columnsList.FindAll(item => item.IsKey);
-            List<CRUDColumns> values = _columnsList.FindAll(item => !item.IsIdentity && !item.IsComputed && item.DataType != "TIMESTAMP");
-            List<CRUDColumns> parameters = null;
-            String where = "\r\n    WHERE " + String.Join(" AND ", keys.Select(item => QuoteName(item.ColumnName) + " = " + item.ParameterName)) + ";\r\n";
+            String routine = QuoteName(_targetSchema) + "." + QuoteName(GetProcedureName(Type));
+            CRUDObjectType objectType = GetObjectType(Type);
+            List<CRUDColumns> parameters = (objectType == CRUDObjectType.View) ? new List<CRUDColumns>() : GetParameterList(Type).ToList();
+            List<CRUDColumns> keys = parameters.FindAll(item => item.IsKey);
+            List<CRUDColumns> values = (Type == CRUDType.Create) ? parameters : parameters.FindAll(item => !item.IsKey);
+            String where = (keys.Count == 0) ? ";\r\n" : "\r\n    WHERE " + String.Join(" AND ", keys.Select(item => QuoteName(item.ColumnName) + " = " + item.ParameterName)) + ";\r\n";
+            String parameterList = String.Join(",\r\n", parameters.Select(item => "    " + item.ParameterName + " " + GetDataType(item) + (Type == CRUDType.Create && item.IsNullable ? " = NULL" : "")));
 
-            if (Type != CRUDType.Create && keys.Count == 0)
+            if (Type != CRUDType.Create && objectType != CRUDObjectType.View && keys.Count == 0)
             {
                 throw new Exception(String.Format("The table {0} has no primary key, which {1} needs.", table, Type));
-            }
-            if (Type == CRUDType.Update)
-            {
-                values = values.FindAll(item => !item.IsKey);
             }
             if ((Type == CRUDType.Create || Type == CRUDType.Update) && values.Count == 0)
             {
                 throw new Exception(String.Format("The table {0} has no column to {1}.", table, Type));
             }
 
-            switch (Type)
+            switch (objectType)
             {
-                case CRUDType.Create:
-                    parameters = values;
+                case CRUDObjectType.View:
+                    script.AppendFormat("CREATE VIEW {0}\r\nAS\r\n", routine);
                     break;
-                case CRUDType.Update:
-                    parameters = keys.Union(values).OrderBy(item => item.OrdinalPosition).ToList();
+                case CRUDObjectType.Function:
+                    script.AppendFormat("CREATE FUNCTION {0}\r\n(\r\n{1}\r\n)\r\nRETURNS TABLE\r\nAS\r\nRETURN\r\n", routine, parameterList);
                     break;
                 default:
-                    parameters = keys;
+                    script.AppendFormat("CREATE PROCEDURE {0}\r\n{1}\r\nAS\r\nBEGIN\r\n    SET NOCOUNT ON;\r\n\r\n", routine, parameterList);
                     break;
             }
-
-            script.AppendFormat("CREATE PROCEDURE {0}.{1}\r\n", QuoteName(_schemaName), QuoteName(GetProcedureName(Type)));
-            script.Append(String.Join(",\r\n", parameters.Select(item => "    " + item.ParameterName + " " + GetDataType(item) + (Type == CRUDType.Create && item.IsNullable ? " = NULL" : ""))));
-            script.Append("\r\nAS\r\nBEGIN\r\n    SET NOCOUNT ON;\r\n\r\n");
 
             switch (Type)
             {
@@ -270,7 +389,10 @@ namespace MireRex.SSMSTools2012.UI
                     break;
             }
 
-            script.Append("END\r\n");
+            if (objectType == CRUDObjectType.Procedure)
+            {
+                script.Append("END\r\n");
+            }
 
             return script.ToString();
         }

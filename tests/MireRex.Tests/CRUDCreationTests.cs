@@ -18,8 +18,9 @@ namespace MireRex.Tests
     public class CRUDCreationTests
     {
         /// <summary>
-        /// [dbo].[Order]Lines]: an identity key, a required column, a nullable one, a computed one,
-        /// a column of the user type [sales].[Phone] and a rowversion.
+        /// [dbo].[Order]Lines]: an identity key, a required column, a nullable one (a negative
+        /// PARAMETER_ID, as the CRUDColumns script gives it), a computed one, a column of the user
+        /// type [sales].[Phone] and a rowversion.
         /// </summary>
         private static List<CRUDColumns> OrderLines()
         {
@@ -27,7 +28,7 @@ namespace MireRex.Tests
             {
                 new CRUDColumns { ParameterID = 1, OrdinalPosition = 1, ParameterName = "@LineID", ColumnName = "LineID", DataType = "INT", DataTypeLength = "", IsKey = true, IsIdentity = true },
                 new CRUDColumns { ParameterID = 2, OrdinalPosition = 2, ParameterName = "@Name", ColumnName = "Name", DataType = "NVARCHAR", DataTypeLength = "50" },
-                new CRUDColumns { ParameterID = 3, OrdinalPosition = 3, ParameterName = "@Note", ColumnName = "Note", DataType = "NVARCHAR", DataTypeLength = "MAX", IsNullable = true },
+                new CRUDColumns { ParameterID = -3, OrdinalPosition = 3, ParameterName = "@Note", ColumnName = "Note", DataType = "NVARCHAR", DataTypeLength = "MAX", IsNullable = true },
                 new CRUDColumns { ParameterID = 4, OrdinalPosition = 4, ParameterName = "@Total", ColumnName = "Total", DataType = "DECIMAL", DataTypeLength = "18, 2", IsComputed = true },
                 new CRUDColumns { ParameterID = 5, OrdinalPosition = 5, ParameterName = "@Phone", ColumnName = "Phone", DataType = "Phone", DataTypeLength = "" },
                 new CRUDColumns { ParameterID = 6, OrdinalPosition = 6, ParameterName = "@Version", ColumnName = "Version", DataType = "TIMESTAMP", DataTypeLength = "" }
@@ -42,7 +43,7 @@ namespace MireRex.Tests
             }
 
             var configuration = new CRUDConfiguration { CreateName = "{1}_Create", ReadName = "{0}_{1}_Get", UpdateName = "{1}_Update", DeleteName = "{1}_Delete" };
-            return new frmCRUDCreationMVVM(configuration, Header, null, "dbo", "Order]Lines", null, null)
+            return new frmCRUDCreationMVVM(configuration, Header, null, "dbo", "Order]Lines", null, null, null)
             {
                 ColumnsList = Columns,
                 TypeList = new List<DataType> { new DataType { DataTypeName = "Phone", DataTypeSchema = "sales", IsUserDefinedType = true } }
@@ -100,6 +101,55 @@ namespace MireRex.Tests
 
                 Assert.Contains("INSERT INTO [dbo].[Order]]Lines] ([Name], [Note], [Phone])", File.ReadAllText(files[0]));
                 Assert.Contains("SET [Name] = @Name, [Note] = @Note, [Phone] = @Phone", File.ReadAllText(files[2]));
+            }
+            finally
+            {
+                foreach (string file in files)
+                {
+                    File.Delete(file);
+                }
+            }
+        }
+
+        private static TSqlStatement Statement(string File)
+        {
+            IList<ParseError> errors;
+            TSqlFragment parsed = new TSql110Parser(true).Parse(new StringReader(System.IO.File.ReadAllText(File)), out errors);
+            Assert.Empty(errors);
+            return ((TSqlScript)parsed).Batches.Single().Statements.Single();
+        }
+
+        /// <summary>
+        /// The optional @Note removed from Create's list with the Remove button its state enables,
+        /// Read made as a view and the routines made in [api]: each script holds what stays in its
+        /// own list.
+        /// </summary>
+        [Fact]
+        public void GeneratedFilesFollowTheParameterListsTheReadObjectTypeAndTheTargetSchema()
+        {
+            frmCRUDCreationMVVM generator = Generator(OrderLines(), new DefaultHeader());
+            generator.CreateList.Remove(generator.CreateList.Single(item => item.IsCreateRemoveButtonEnabled));
+            generator.ReadObjectType = CRUDObjectType.View;
+            generator.TargetSchema = "api";
+            string[] files = generator.GenerateFiles();
+
+            try
+            {
+                var create = (CreateProcedureStatement)Statement(files[0]);
+                var read = Assert.IsType<CreateViewStatement>(Statement(files[1]));
+                var update = (CreateProcedureStatement)Statement(files[2]);
+                var delete = (CreateProcedureStatement)Statement(files[3]);
+                var where = new WhereClauses();
+                read.Accept(where);
+
+                Assert.Equal("api.dbo_Order]Lines_Get.View.sql", Path.GetFileName(files[1]));
+                Assert.Equal(new[] { "[api].[Order]]Lines_Create]", "[api].[dbo_Order]]Lines_Get]", "[api].[Order]]Lines_Update]", "[api].[Order]]Lines_Delete]" },
+                    new[] { create.ProcedureReference.Name, read.SchemaObjectName, update.ProcedureReference.Name, delete.ProcedureReference.Name }.Select(Text));
+                Assert.Equal("@Name NVARCHAR(50)|@Phone [sales].[Phone]", string.Join("|", create.Parameters.Select(Text)));
+                Assert.Contains("INSERT INTO [dbo].[Order]]Lines] ([Name], [Phone])", File.ReadAllText(files[0]));
+                Assert.Empty(where.Found);
+                Assert.Equal("@LineID INT|@Name NVARCHAR(50)|@Note NVARCHAR(MAX)|@Phone [sales].[Phone]", string.Join("|", update.Parameters.Select(Text)));
+                Assert.Equal("@LineID INT", string.Join("|", delete.Parameters.Select(Text)));
             }
             finally
             {

@@ -350,8 +350,8 @@ namespace MireRex.SSMSTools2012.UI.Data
 
 
         /// <summary>
-        /// ParameterID, IsReadOutputTypeView, the connection string and select script are not
-        /// copied, so the clone keeps ParameterID 0 and cannot call ToList.
+        /// IsReadOutputTypeView, the connection string and select script are not copied, so the
+        /// clone cannot call ToList.
         /// </summary>
         public CRUDColumns Clone()
         {
@@ -372,6 +372,7 @@ namespace MireRex.SSMSTools2012.UI.Data
                     IsKey = this.IsKey,
                     IsNullable = this.IsNullable,
                     OrdinalPosition = this.OrdinalPosition,
+                    ParameterID = this.ParameterID,
                     ParameterName = this.ParameterName,
                     ColumnName = this.ColumnName
                 };
