@@ -75,6 +75,9 @@ namespace MireRex.SSMSTools2012.UI
 
             this.Icon = Support.IconConverter.ConvertToImageSorce(Icon, this.ServiceProvider);
 
+            // The controller finds the grid that holds the focus now, and keeps working on it
+            // while this modal window holds the focus.
+            this._gridResultController.GetSelectedCell();
             this.ShowDialog();
         }
 
@@ -249,7 +252,8 @@ namespace MireRex.SSMSTools2012.UI
 
                     // The dictionary holds at most one key: the text of the last Find Next or
                     // Previous, because it is cleared below on every search. A missing key means
-                    // the text changed since then, so the search restarts from row 0, column 0.
+                    // the text changed since then, so the search restarts from row 0, column 0,
+                    // which the controller takes as no position yet (no match is in column 0).
                     // The same text continues from the last selected cell.
                     if (!this._searchHasReturn.ContainsKey(this.cmbSearchFor.Text))
                     {
@@ -341,8 +345,8 @@ namespace MireRex.SSMSTools2012.UI
                     this.cmbSearchFor.IsEnabled = false;
                     this.VerifyAvailabilitySearchButtons(true);
 
-                    // Same rule as Find Previous: a new search text restarts from row 0, column 0,
-                    // and a repeated one continues from the last selected cell. The dictionary and
+                    // Same rule as Find Previous: a new search text restarts from row 0, column 0
+                    // (no position yet), and a repeated one continues from the last selected cell. The dictionary and
                     // positions are shared, so switching between Next and Previous keeps the
                     // place.
                     if (!this._searchHasReturn.ContainsKey(this.cmbSearchFor.Text))

@@ -1,8 +1,11 @@
 // Stand-in of the SSMS 2012 host: the results grid (Microsoft.SqlServer.GridControl.dll, not the
 // product's code), with only the members the add-in calls. The real GridControl is a WinForms
-// control; this one is a plain class, so that it works without a display.
+// control; this one is a plain class, so that it works without a display. The members that only
+// tests call (GridControl's constructor and Focus, the Bottom and Right setters of a block) are
+// the points where a host or a test sets the grid up.
 using System.Collections.ObjectModel;
 using System.Drawing;
+using System.Windows.Forms;
 
 namespace Microsoft.SqlServer.Management.UI.Grid
 {
@@ -69,6 +72,11 @@ namespace Microsoft.SqlServer.Management.UI.Grid
             this.Height = (int)(GridStorage.NumRows() + 1) * CELL_HEIGHT;
         }
 
+        /// <summary>
+        /// Raised after the grid has drawn itself, with the graphics it drew on.
+        /// </summary>
+        public event PaintEventHandler Paint;
+
         public IGridStorage GridStorage { get; private set; }
 
         public int ColumnsNumber
@@ -83,9 +91,9 @@ namespace Microsoft.SqlServer.Management.UI.Grid
             get { return GridControl._focusedGrid == this; }
         }
 
-        public int Width { get; set; }
+        public int Width { get; }
 
-        public int Height { get; set; }
+        public int Height { get; }
 
         public bool Focus()
         {
@@ -109,6 +117,14 @@ namespace Microsoft.SqlServer.Management.UI.Grid
         }
 
         /// <summary>
+        /// Returns the cell's place on the grid; row -1 is the header row.
+        /// </summary>
+        public Rectangle GetCellRectangle(long nRowIndex, int nColIndex)
+        {
+            return new Rectangle(nColIndex * CELL_WIDTH, (int)(nRowIndex + 1) * CELL_HEIGHT, CELL_WIDTH, CELL_HEIGHT);
+        }
+
+        /// <summary>
         /// Asks for a repaint; without a screen there is nothing to repaint.
         /// </summary>
         public void Invalidate()
@@ -116,7 +132,8 @@ namespace Microsoft.SqlServer.Management.UI.Grid
         }
 
         /// <summary>
-        /// Draws the headers and the cells' text, in plain lines, into the bitmap.
+        /// Draws the headers and the cells' text, in plain lines, into the bitmap, then raises
+        /// Paint on it, as the real grid paints.
         /// </summary>
         public void DrawToBitmap(Bitmap bitmap, Rectangle targetBounds)
         {
@@ -124,14 +141,19 @@ namespace Microsoft.SqlServer.Management.UI.Grid
             using (Font font = new Font(FontFamily.GenericSansSerif, 8))
             {
                 graphics.Clear(Color.White);
+                graphics.TranslateTransform(targetBounds.X, targetBounds.Y);
                 for (long row = -1; row < this.GridStorage.NumRows() && (row + 1) * CELL_HEIGHT < targetBounds.Height; row++)
                 {
                     for (int column = 0; column < this.ColumnsNumber; column++)
                     {
-                        Rectangle cell = new Rectangle(targetBounds.X + column * CELL_WIDTH, targetBounds.Y + (int)(row + 1) * CELL_HEIGHT, CELL_WIDTH, CELL_HEIGHT);
+                        Rectangle cell = this.GetCellRectangle(row, column);
                         graphics.DrawRectangle(Pens.Gray, cell);
                         graphics.DrawString(row < 0 ? this._columnHeaders[column] : this.GridStorage.GetCellDataAsString(row, column), font, Brushes.Black, cell);
                     }
+                }
+                if (this.Paint != null)
+                {
+                    this.Paint(this, new PaintEventArgs(graphics, new Rectangle(Point.Empty, targetBounds.Size)));
                 }
             }
         }

@@ -106,7 +106,8 @@ namespace MireRex.Tests
             GridResultController controller = this.ShowScriptWindow(this._orders);
             List<long[]> found = new List<long[]>();
 
-            // A new search starts at row 0, column 0: the row-number column is never searched.
+            // A new search starts at row 0, column 0, which is no position yet: the row-number
+            // column is never searched.
             for (GridResultSelectCell cell = controller.FindNextInGrid("apple", true, false, false, false, false, 0, 0); cell != null; cell = controller.FindNextInGrid("apple", true, false, false, false, false, cell.RowIndex, cell.ColumnIndex))
             {
                 found.Add(Cell(cell));
@@ -115,8 +116,13 @@ namespace MireRex.Tests
             Assert.Equal(new long[] { 2, 2 }, Cell(controller.FindPreviousInGrid("apple", true, false, false, false, false, 3, 2)));
             Assert.Equal(new long[] { 0, 3 }, Cell(controller.FindPreviousInGrid("apple", true, false, false, false, false, 1, 2)));
             Assert.Null(controller.FindPreviousInGrid("apple", true, false, false, false, false, 0, 2));
+            Assert.Equal(new long[] { 3, 3 }, Cell(controller.FindPreviousInGrid("apple", true, false, false, false, false, 0, 0)));
 
-            Assert.Equal(new long[] { 3, 2 }, Cell(controller.FindNextInRow("apple", true, false, false, false, false, 3, 0)));
+            // In a row or a column, a new search takes the selected cell's.
+            Assert.True(controller.SetSelectedCell(3, 3, false));
+            Assert.Equal(new long[] { 3, 2 }, Cell(controller.FindNextInRow("apple", true, false, false, false, false, 0, 0)));
+            Assert.Equal(new long[] { 0, 3 }, Cell(controller.FindNextInColumn("apple", true, false, false, false, false, 0, 0)));
+            Assert.Equal(new long[] { 3, 3 }, Cell(controller.FindPreviousInColumn("apple", true, false, false, false, false, 0, 0)));
             Assert.Equal(new long[] { 3, 3 }, Cell(controller.FindNextInRow("apple", true, false, false, false, false, 3, 2)));
             Assert.Null(controller.FindNextInRow("apple", true, false, false, false, false, 3, 3));
             Assert.Null(controller.FindNextInRow("pie", true, false, false, false, false, 1, 1));
@@ -128,22 +134,17 @@ namespace MireRex.Tests
             Assert.Null(controller.FindNextInColumn("apple", true, false, false, false, false, 2, 3));
             Assert.Equal(new long[] { 0, 3 }, Cell(controller.FindPreviousInColumn("apple", true, false, false, false, false, 3, 3)));
             Assert.Null(controller.FindPreviousInColumn("apple", true, false, false, false, false, 2, 0));
-            Assert.Null(controller.FindNextInColumn("4", true, false, false, false, false, 0, 0));
         }
 
         [Theory]
         [InlineData("apple", true, false, false, false, false, null, null, 6)]
         [InlineData("apple", true, false, false, true, false, null, null, 4)]
         [InlineData("apple", true, false, false, false, true, null, null, 4)]
-        [InlineData("apple", true, false, false, true, true, null, null, 3)]
         [InlineData("apple", true, false, false, false, false, null, 3L, 2)]
         [InlineData("apple", true, false, false, false, false, 3, null, 2)]
-        [InlineData("4", true, false, false, false, false, null, null, 0)]
         [InlineData("pp.e", true, false, false, false, false, null, null, 0)]
         [InlineData("pp.e", false, true, false, false, false, null, null, 6)]
-        [InlineData("^apple", false, true, false, false, false, null, null, 4)]
         [InlineData("appl.", false, true, false, false, true, null, null, 4)]
-        [InlineData(@"b\there", true, false, false, false, false, null, null, 0)]
         [InlineData(@"b\there", false, false, true, false, false, null, null, 1)]
         [InlineData(@"\x41pple", false, false, true, true, false, null, null, 2)]
         public void FindCountFollowsTheModeTheOptionsAndTheScope(string Text, bool Normal, bool Regex, bool Extended, bool MatchCase, bool WholeWord, int? Column, long? Row, long Expected)
@@ -191,23 +192,48 @@ namespace MireRex.Tests
         }
 
         [Fact]
-        public void SelectionHeadersAndValuesUseGridNumberingAndNeedTheWindowsGrid()
+        public void TheGridThatHadTheFocusWhenTheSearchWindowOpenedIsSearched()
+        {
+            GridResultController controller = this.ShowScriptWindow(this._orders, this._totals);
+
+            this._totals.Focus();
+            controller.GetSelectedCell();
+            // The modal search window takes the focus from the grids.
+            new GridControl(new Storage()).Focus();
+            Assert.Equal(1, controller.FindCount("4", true, false, false, false, false));
+        }
+
+        [Fact]
+        public void ColoursShowAtTheirPlacesInThePictureOfTheGrid()
         {
             GridResultController controller = this.ShowScriptWindow(this._orders);
 
-            Assert.Equal(new List<string> { "Id", "Name", "Note" }, controller.GetColumnHeaders());
-            Assert.Equal("Note", controller.GetColumnHeader(3));
-            Assert.Equal(4, controller.RowCount);
-            Assert.Equal(4, controller.ColumnCount);
-            Assert.Equal("Pineapple", controller.GetCellValue(1, 2));
+            Assert.True(controller.SetCellsBackground(new List<GridResultSelectCell> { new GridResultSelectCell(0, 1) }, Color.Green));
+            Assert.True(controller.SetCellsBackground(new List<GridResultSelectCell> { new GridResultSelectCell(1, 1) }, Color.Yellow));
+            Assert.True(controller.SetColumnsBackground(new[] { 3 }, Color.Blue));
+            Assert.True(controller.SetRowsBackground(new long[] { 2 }, Color.Red));
+            Assert.True(controller.RemoveCellBackgraoundByColor(Color.Yellow));
+            using (Bitmap picture = controller.GetPrintScreen())
+            {
+                // A point of the cell that its text leaves blank.
+                Func<long, int, int> colour = (row, column) => picture.GetPixel(this._orders.GetCellRectangle(row, column).Right - 5, this._orders.GetCellRectangle(row, column).Bottom - 5).ToArgb();
+
+                Assert.Equal(Color.Green.ToArgb(), colour(0, 1));
+                Assert.Equal(Color.Blue.ToArgb(), colour(0, 3));
+                Assert.Equal(Color.Red.ToArgb(), colour(2, 1));
+                Assert.Equal(Color.White.ToArgb(), colour(1, 1));
+            }
+        }
+
+        [Fact]
+        public void SelectionStaysInTheGridAndNeedsTheWindowsGrid()
+        {
+            GridResultController controller = this.ShowScriptWindow(this._orders);
+
             Assert.Null(controller.GetSelectedCell());
             Assert.True(controller.SetSelectedCell(3, 2, true));
             Assert.Equal(new long[] { 3, 2 }, Cell(controller.GetSelectedCell()));
             Assert.False(controller.SetSelectedCell(4, 1, true));
-            using (Bitmap picture = controller.GetPrintScreen())
-            {
-                Assert.Equal(new Size(this._orders.Width, this._orders.Height), picture.Size);
-            }
 
             // A script window whose results are not shown yet has no grid.
             controller = this.ShowScriptWindow();

@@ -17,8 +17,10 @@ namespace MireRex.SSMSTools2012.DataAccess.SqlServer.Results
     /// and the background colours that the add-in sets on cells, columns and rows. SSMS makes new
     /// grids each time the script runs, so the grid is looked up at each call: the editor control
     /// of the active document frame, its results control, its grid containers and their grids.
-    /// Of several result sets, the grid that holds the focus is used, else the first one.
-    /// Indexes are in grid numbering: column 0 holds the row numbers and is never searched.
+    /// Of several result sets, the grid that holds the focus is used, else the one last found
+    /// with it while it is still shown (the modal search window takes the focus), else the first
+    /// one. Indexes are in grid numbering: column 0 holds the row numbers and is never searched.
+    /// The colours are drawn by the controller over the cells when the grid paints.
     /// </summary>
     public class GridResultController
     {
@@ -28,6 +30,11 @@ namespace MireRex.SSMSTools2012.DataAccess.SqlServer.Results
         /// The colours set on each grid; a grid that SSMS drops takes its colours with it.
         /// </summary>
         private ConditionalWeakTable<GridControl, GridColors> _gridColors = new ConditionalWeakTable<GridControl, GridColors>();
+
+        /// <summary>
+        /// The grid last found with the focus.
+        /// </summary>
+        private GridControl _focusedGrid = null;
 
         #endregion
 
@@ -152,7 +159,10 @@ namespace MireRex.SSMSTools2012.DataAccess.SqlServer.Results
         // Extended first turns \n, \r, \t, \0, \\, \xHH and \uHHHH into their characters, Regex
         // takes the text as a regular expression. WholeWord wants no letter, digit or underscore
         // right before and after the match. "Next" and "previous" go from the cell after (or
-        // before) the start cell in reading order, and do not wrap around.
+        // before) the start cell in reading order, and do not wrap around. No match is ever in
+        // column 0, so a start in column 0 is no position yet: a row or a column search takes
+        // the selected cell's row or column from its start (next) or its end (previous), and the
+        // grid search takes the grid from its first or its last cell.
 
         /// <summary>
         /// Counts the matching cells, of one column and/or one row when given.
@@ -368,7 +378,8 @@ namespace MireRex.SSMSTools2012.DataAccess.SqlServer.Results
                     }
                 }
             }
-            return grids.FirstOrDefault(grid => grid.ContainsFocus) ?? grids.FirstOrDefault();
+            this._focusedGrid = grids.FirstOrDefault(grid => grid.ContainsFocus) ?? grids.FirstOrDefault(grid => grid == this._focusedGrid);
+            return this._focusedGrid ?? grids.FirstOrDefault();
         }
 
         private static object GetPrivateField(object Owner, string FieldName)
@@ -389,7 +400,58 @@ namespace MireRex.SSMSTools2012.DataAccess.SqlServer.Results
         private GridColors GetColors()
         {
             GridControl grid = this.GetGrid();
-            return (grid == null) ? new GridColors() : this._gridColors.GetOrCreateValue(grid);
+            return (grid == null) ? new GridColors() : this._gridColors.GetValue(grid, GridResultController.CreateColors);
+        }
+
+        /// <summary>
+        /// Makes the colours of a grid that the controller works on for the first time, and hooks
+        /// the grid's painting to draw them.
+        /// </summary>
+        private static GridColors CreateColors(GridControl Grid)
+        {
+            GridColors colors = new GridColors();
+
+            Grid.Paint += (sender, e) => GridResultController.PaintColors(Grid, colors, e.Graphics);
+            return colors;
+        }
+
+        /// <summary>
+        /// Fills the coloured columns, then rows, then cells over what the grid has drawn; the
+        /// marker colours are half transparent, so the text stays readable.
+        /// </summary>
+        private static void PaintColors(GridControl Grid, GridColors Colors, Graphics Graphics)
+        {
+            long rows = Grid.GridStorage.NumRows();
+
+            foreach (KeyValuePair<int, Color> column in Colors.Columns)
+            {
+                for (long row = 0; row < rows; row++)
+                {
+                    GridResultController.PaintCell(Grid, Graphics, row, column.Key, column.Value);
+                }
+            }
+            foreach (KeyValuePair<long, Color> row in Colors.Rows)
+            {
+                for (int column = 1; column < Grid.ColumnsNumber; column++)
+                {
+                    GridResultController.PaintCell(Grid, Graphics, row.Key, column, row.Value);
+                }
+            }
+            foreach (KeyValuePair<long, Dictionary<int, Color>> row in Colors.Cells)
+            {
+                foreach (KeyValuePair<int, Color> cell in row.Value)
+                {
+                    GridResultController.PaintCell(Grid, Graphics, row.Key, cell.Key, cell.Value);
+                }
+            }
+        }
+
+        private static void PaintCell(GridControl Grid, Graphics Graphics, long Row, int Column, Color Color)
+        {
+            using (SolidBrush brush = new SolidBrush(Color))
+            {
+                Graphics.FillRectangle(brush, Grid.GetCellRectangle(Row, Column));
+            }
         }
 
         /// <summary>
@@ -403,7 +465,7 @@ namespace MireRex.SSMSTools2012.DataAccess.SqlServer.Results
             {
                 return false;
             }
-            Change(this._gridColors.GetOrCreateValue(grid));
+            Change(this._gridColors.GetValue(grid, GridResultController.CreateColors));
             grid.Invalidate();
             return true;
         }
@@ -420,7 +482,24 @@ namespace MireRex.SSMSTools2012.DataAccess.SqlServer.Results
         {
             GridControl grid = this.GetGrid();
             Regex expression = GridResultController.GetSearchExpression(Text, IsRegex, Extended, MatchCase, WholeWord);
+            GridResultSelectCell selected = null;
 
+            // No position yet: the start is set just outside the selected cell's row or column,
+            // or the grid, on the side the search comes from (Walk does not yield the start).
+            if (grid != null && Column == 0)
+            {
+                selected = this.GetSelectedCell();
+                if (InRow)
+                {
+                    Row = selected.RowIndex;
+                    Column = (Step > 0) ? 0 : grid.ColumnsNumber;
+                }
+                else
+                {
+                    Row = (Step > 0) ? -1 : grid.GridStorage.NumRows();
+                    Column = InColumn ? selected.ColumnIndex : (Step > 0) ? grid.ColumnsNumber : 0;
+                }
+            }
             return (grid == null) ? null : GridResultController.Walk(grid, Row, Column, Step, InRow, InColumn).FirstOrDefault(cell => GridResultController.IsMatch(grid, expression, cell));
         }
 
