@@ -346,9 +346,9 @@ namespace MireRex.SSMSTools2012.UI
                     this.VerifyAvailabilitySearchButtons(true);
 
                     // Same rule as Find Previous: a new search text restarts from row 0, column 0
-                    // (no position yet), and a repeated one continues from the last selected cell. The dictionary and
-                    // positions are shared, so switching between Next and Previous keeps the
-                    // place.
+                    // (no position yet), and a repeated one continues from the last selected cell.
+                    // The dictionary and positions are shared, so switching between Next and
+                    // Previous keeps the place.
                     if (!this._searchHasReturn.ContainsKey(this.cmbSearchFor.Text))
                     {
                         this._currentColumnSearchPosition = 0;
