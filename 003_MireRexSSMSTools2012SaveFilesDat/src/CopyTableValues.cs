@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 
 namespace MireRex.SSMSTools2012.SaveFiles.Data
@@ -85,7 +86,10 @@ namespace MireRex.SSMSTools2012.SaveFiles.Data
                         _position = _booleanValues.Add(Convert.ToBoolean(Value));
                         break;
                     case 'n':
-                        _position = _numericValues.Add(Convert.ToDecimal(Value));
+                        // FLOAT and REAL keep every digit of the double's round-trip text.
+                        _position = _numericValues.Add(Value is double || Value is float
+                            ? decimal.Parse(Convert.ToDouble(Value).ToString("R", CultureInfo.InvariantCulture), NumberStyles.Float, CultureInfo.InvariantCulture)
+                            : Convert.ToDecimal(Value));
                         break;
                     case 'd':
                         _position = _dateTimeValues.Add(Convert.ToDateTime(Value));

@@ -2556,11 +2556,6 @@ namespace MireRex.SSMSTools2012.UI
                             Command.Parameters.Add(ParameterName, SqlDbType.DateTime2);
                             break;
                         }
-                    case "DATETIMEOFFSET":
-                        {
-                            Command.Parameters.Add(ParameterName, SqlDbType.DateTimeOffset);
-                            break;
-                        }
                     case "SMALLDATETIME":
                         {
                             Command.Parameters.Add(ParameterName, SqlDbType.SmallDateTime);
@@ -2621,6 +2616,7 @@ namespace MireRex.SSMSTools2012.UI
                     case "GEOMETRY":
                     case "GEOGRAPHY":
                     case "BINARY":
+                    case "DATETIMEOFFSET":
                     default:
                         {
                             Command.Parameters.Add(ParameterName, SqlDbType.VarBinary);
@@ -3380,14 +3376,10 @@ namespace MireRex.SSMSTools2012.UI
 
             try
             {
-                this._foreignKeysList = new List<CopyForeignKeys>();
-                if (this._foreignKeysList != null)
+                foreach (CopyTables Current in
+                    this._tablesList.FindAll(item => item.IncludeForeignKeys))
                 {
-                    foreach (CopyTables Current in
-                        this._tablesList.FindAll(item => item.IncludeForeignKeys))
-                    {
-                        this.GetReferenciedForeignKeys(Current.TableSchemaID, Current.TableID);
-                    }
+                    this.GetReferenciedForeignKeys(Current.TableSchemaID, Current.TableID);
                 }
                 if (this._foreignKeysList != null)
                 {
@@ -3703,7 +3695,7 @@ namespace MireRex.SSMSTools2012.UI
                         }
                         else
                         {
-                            foreach (CopyTablesColumns Current in ColumnsList)
+                            foreach (CopyTablesColumns Current in ColumnsList.FindAll(item => !item.IsComputed))
                             {
                                 if (WhereClause.Length > 0) { WhereClause.Append(" \r\n\t\t\tAND "); }
                                 WhereClause.AppendFormat("[tempTB].[{0}] {1} = [MainTB].[{0}] {1}", EscapeSqlIdentifier(Current.ColumnName), Current.ColumnCollationScript);

@@ -88,7 +88,7 @@ namespace MireRex.Tests
 
             CopyTableValues orders = new CopyTableValues("dbo", "Orders", ref binary, ref boolean, ref dateTime, ref numeric, ref text);
             orders.AddNewRow();
-            orders.SetValue(1, 'n', 12.5d);
+            orders.SetValue(1, 'n', 0.1 + 0.2);
             orders.SetValue(2, 's', "O'Brien");
             orders.SetValue(3, 'd', date);
             orders.SetValue(4, 'b', true);
@@ -120,7 +120,9 @@ namespace MireRex.Tests
             CopyTableValues.SetValueListReferences(ref binary, ref boolean, ref dateTime, ref numeric, ref text);
 
             Assert.Equal(2, loaded.Lines.Count);
-            Assert.Equal(new object[] { 12.5m, 'n' }, loaded.GetValue(0, 1));
+            // A FLOAT keeps its 17 significant digits; the paste hands it on as a double.
+            Assert.Equal(new object[] { 0.30000000000000004m, 'n' }, loaded.GetValue(0, 1));
+            Assert.Equal(0.1 + 0.2, Convert.ToDouble(loaded.GetValue(0, 1)[0]));
             Assert.Equal(new object[] { "O'Brien", 's' }, loaded.GetValue(0, 2));
             Assert.Equal(new object[] { date, 'd' }, loaded.GetValue(0, 3));
             Assert.Equal(new object[] { true, 'b' }, loaded.GetValue(0, 4));

@@ -20,7 +20,7 @@ namespace MireRex.Tests
     /// </summary>
     public class ScriptResourcesTests
     {
-        private static readonly string Root = FindRoot();
+        internal static readonly string Root = FindRoot();
 
         /// <summary>
         /// How each caller fills its script: raw names where it passes them as they are, quotes
