@@ -36,7 +36,7 @@ namespace MireRex.Tests
             return folder;
         }
 
-        private string Encrypt(string Folder, int Level, string Password)
+        private string Encrypt(string Folder, string Password)
         {
             string zip = Folder + ".mmc";
             string encrypted = Folder + ".mec";
@@ -46,7 +46,7 @@ namespace MireRex.Tests
             using (ZipCompressor compressor = new ZipCompressor())
             {
                 compressor.CompressionStatus += (current, quantity) => { lastFile = current; Assert.Equal(3, quantity); };
-                Assert.True(compressor.Compress(Folder, zip, Level, true, true));
+                Assert.True(compressor.Compress(Folder, zip, 9, true, true));
             }
             using (Encrypter encrypter = new Encrypter())
             {
@@ -63,7 +63,7 @@ namespace MireRex.Tests
         public void CopyFolderComesBackByteForByteThroughZipAndEncryption()
         {
             string copyFolder = this.WriteCopyFolder();
-            string encrypted = this.Encrypt(copyFolder, 9, "secret password");
+            string encrypted = this.Encrypt(copyFolder, "secret password");
             string pasteFolder = Path.Combine(this._root, "Paste_2024-01-02_03-04-05-007");
             Directory.CreateDirectory(pasteFolder);
 
@@ -87,7 +87,7 @@ namespace MireRex.Tests
         [Fact]
         public void WrongPasswordThrowsAndWritesNothing()
         {
-            string encrypted = this.Encrypt(this.WriteCopyFolder(), 9, "secret password");
+            string encrypted = this.Encrypt(this.WriteCopyFolder(), "secret password");
             string output = Path.Combine(this._root, "Paste.mmc");
 
             using (Encrypter decrypter = new Encrypter())
