@@ -308,9 +308,9 @@ namespace MireRex.SSMSTools2012.UI
         }
 
         /// <summary>
-        /// Clones of the columns that a CRUD type takes as parameters: Create those that take a
-        /// value (not identity, computed or rowversion), Update the keys and those, Read and
-        /// Delete the keys.
+        /// Clones of the columns of a CRUD type's list: Create those that take a value (not
+        /// identity, computed or rowversion), Update the keys and those, Read every column (its
+        /// output), Delete the keys.
         /// </summary>
         private ObservableCollection<CRUDColumns> NewParameterList(CRUDType Type)
         {
@@ -325,6 +325,9 @@ namespace MireRex.SSMSTools2012.UI
                 case CRUDType.Update:
                     parameters = _columnsList.FindAll(item => item.IsKey || takesValue(item));
                     break;
+                case CRUDType.Read:
+                    parameters = _columnsList;
+                    break;
                 default:
                     parameters = _columnsList.FindAll(item => item.IsKey);
                     break;
@@ -336,8 +339,9 @@ namespace MireRex.SSMSTools2012.UI
         /// <summary>
         /// The header and the script of the routine, made from what stays in the type's list:
         /// Create inserts its columns, nullable ones defaulting to NULL; Update sets its columns
-        /// that are not keys; Read, Update and Delete work on the row of the keys given. Read is
-        /// a view (no parameters, every row), an inline table function or a procedure.
+        /// that are not keys; Read selects its columns, taking its keys as parameters; Read, Update
+        /// and Delete work on the row of the keys given. Read is a view (no parameters, every row),
+        /// an inline table function or a procedure.
         /// </summary>
         private String GetScript(CRUDType Type)
         {
@@ -345,7 +349,8 @@ namespace MireRex.SSMSTools2012.UI
             String table = QuoteName(_schemaName) + "." + QuoteName(_tableName);
             String routine = QuoteName(_targetSchema) + "." + QuoteName(GetProcedureName(Type));
             CRUDObjectType objectType = GetObjectType(Type);
-            List<CRUDColumns> parameters = (objectType == CRUDObjectType.View) ? new List<CRUDColumns>() : GetParameterList(Type).ToList();
+            List<CRUDColumns> list = GetParameterList(Type).ToList();
+            List<CRUDColumns> parameters = (objectType == CRUDObjectType.View) ? new List<CRUDColumns>() : (Type == CRUDType.Read) ? list.FindAll(item => item.IsKey) : list;
             List<CRUDColumns> keys = parameters.FindAll(item => item.IsKey);
             List<CRUDColumns> values = (Type == CRUDType.Create) ? parameters : parameters.FindAll(item => !item.IsKey);
             String where = (keys.Count == 0) ? ";\r\n" : "\r\n    WHERE " + String.Join(" AND ", keys.Select(item => QuoteName(item.ColumnName) + " = " + item.ParameterName)) + ";\r\n";
@@ -379,7 +384,7 @@ namespace MireRex.SSMSTools2012.UI
                     script.AppendFormat("    INSERT INTO {0} ({1})\r\n    VALUES ({2});\r\n", table, String.Join(", ", values.Select(item => QuoteName(item.ColumnName))), String.Join(", ", values.Select(item => item.ParameterName)));
                     break;
                 case CRUDType.Read:
-                    script.AppendFormat("    SELECT {0}\r\n    FROM {1}{2}", String.Join(", ", _columnsList.Select(item => QuoteName(item.ColumnName))), table, where);
+                    script.AppendFormat("    SELECT {0}\r\n    FROM {1}{2}", String.Join(", ", list.Select(item => QuoteName(item.ColumnName))), table, where);
                     break;
                 case CRUDType.Update:
                     script.AppendFormat("    UPDATE {0}\r\n    SET {1}{2}", table, String.Join(", ", values.Select(item => QuoteName(item.ColumnName) + " = " + item.ParameterName)), where);

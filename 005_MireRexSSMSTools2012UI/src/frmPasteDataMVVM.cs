@@ -3698,7 +3698,7 @@ namespace MireRex.SSMSTools2012.UI
                             foreach (CopyTablesColumns Current in ColumnsList.FindAll(item => !item.IsComputed))
                             {
                                 if (WhereClause.Length > 0) { WhereClause.Append(" \r\n\t\t\tAND "); }
-                                WhereClause.AppendFormat("[tempTB].[{0}] {1} = [MainTB].[{0}] {1}", EscapeSqlIdentifier(Current.ColumnName), Current.ColumnCollationScript);
+                                WhereClause.AppendFormat("([tempTB].[{0}] {1} = [MainTB].[{0}] {1} OR ([tempTB].[{0}] IS NULL AND [MainTB].[{0}] IS NULL))", EscapeSqlIdentifier(Current.ColumnName), Current.ColumnCollationScript);
                             }
                         }
 
@@ -3885,7 +3885,7 @@ namespace MireRex.SSMSTools2012.UI
                                         WhereClause.Append(" \r\n\t\t\tAND ");
                                     }
                                     else { ColumnListParams.Append("\t\t\t"); }
-                                    WhereClause.AppendFormat("[MainTB].[{0}] {1} = [tempTB].[{0}] {1} ", EscapeSqlIdentifier(Current.ColumnName), Current.ColumnCollationScript);
+                                    WhereClause.AppendFormat("([MainTB].[{0}] {1} = [tempTB].[{0}] {1} OR ([MainTB].[{0}] IS NULL AND [tempTB].[{0}] IS NULL)) ", EscapeSqlIdentifier(Current.ColumnName), Current.ColumnCollationScript);
                                 }
                             }
                         }

@@ -14,11 +14,30 @@ namespace MireRex.Tests
     /// <summary>
     /// Generates the CRUD procedures of the CRUD window's view model from the columns that the
     /// CRUDColumns script returns, and reads the files back with SQL Server 2012's parser. The
-    /// CRUD configuration reads the user's settings, which SettingsTests writes.
+    /// CRUD configuration reads the user's settings, which SettingsTests writes. The files go
+    /// under TEMP, which a test that sets it takes back.
     /// </summary>
     [Collection("UserSettings")]
-    public class CRUDCreationTests
+    public class CRUDCreationTests : IDisposable
     {
+        private readonly bool _temporarySet = Environment.GetEnvironmentVariable("TEMP") == null;
+
+        public CRUDCreationTests()
+        {
+            if (_temporarySet)
+            {
+                Environment.SetEnvironmentVariable("TEMP", Path.GetTempPath());
+            }
+        }
+
+        public void Dispose()
+        {
+            if (_temporarySet)
+            {
+                Environment.SetEnvironmentVariable("TEMP", null);
+            }
+        }
+
         /// <summary>
         /// [dbo].[Order]Lines]: an identity key, a required column, a nullable one (a negative
         /// PARAMETER_ID, as the CRUDColumns script gives it), a computed one, a column of the user
@@ -39,11 +58,6 @@ namespace MireRex.Tests
 
         private static frmCRUDCreationMVVM Generator(List<CRUDColumns> Columns, DefaultHeader Header)
         {
-            if (Environment.GetEnvironmentVariable("TEMP") == null)
-            {
-                Environment.SetEnvironmentVariable("TEMP", Path.GetTempPath());
-            }
-
             var configuration = new CRUDConfiguration { CreateName = "{1}_Create", ReadName = "{0}_{1}_Get", UpdateName = "{1}_Update", DeleteName = "{1}_Delete" };
             return new frmCRUDCreationMVVM(configuration, Header, null, "dbo", "Order]Lines", null, null, null)
             {
@@ -67,11 +81,17 @@ namespace MireRex.Tests
             }
         }
 
+        /// <summary>
+        /// @Note removed from Read's list, which holds every column: the read selects the rest and
+        /// still takes the key.
+        /// </summary>
         [Fact]
         public void GeneratedFilesAreProceduresWithTheHeaderParametersAndKeyCondition()
         {
             var header = new DefaultHeader();
-            string[] files = Generator(OrderLines(), header).GenerateFiles();
+            frmCRUDCreationMVVM generator = Generator(OrderLines(), header);
+            generator.ReadList.Remove(generator.ReadList.Single(item => item.ColumnName == "Note" && item.IsReadRemoveButtonEnabled));
+            string[] files = generator.GenerateFiles();
 
             try
             {
@@ -102,6 +122,7 @@ namespace MireRex.Tests
                 }
 
                 Assert.Contains("INSERT INTO [dbo].[Order]]Lines] ([Name], [Note], [Phone])", File.ReadAllText(files[0]));
+                Assert.Contains("SELECT [LineID], [Name], [Total], [Phone], [Version]\r\n", File.ReadAllText(files[1]));
                 Assert.Contains("SET [Name] = @Name, [Note] = @Note, [Phone] = @Phone", File.ReadAllText(files[2]));
             }
             finally

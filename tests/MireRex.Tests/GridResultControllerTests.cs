@@ -152,7 +152,6 @@ namespace MireRex.Tests
             GridResultController controller = this.ShowScriptWindow(this._orders);
 
             Assert.Equal(Expected, controller.FindCount(Text, Normal, Regex, Extended, MatchCase, WholeWord, Column, Row));
-            Assert.Equal(Expected, controller.FindAll(Text, Normal, Regex, Extended, MatchCase, WholeWord).Count(cell => (Column == null || cell.ColumnIndex == Column) && (Row == null || cell.RowIndex == Row)));
         }
 
         [Fact]

@@ -50,15 +50,18 @@ namespace MireRex.Tests
         {
             const string studioKey = "Software\\Microsoft\\SQL Server Management Studio";
             const string packageKey = studioKey + "\\11.0\\Packages\\{e5fe41df-f6bb-43ee-9edf-9d89b383f6b9}";
-            // The topmost key that the test makes, and the values of a package key that was there.
-            string made = new[] { studioKey, studioKey + "\\11.0", studioKey + "\\11.0\\Packages" }.FirstOrDefault(name => Registry.CurrentUser.OpenSubKey(name) == null);
-            Dictionary<string, Tuple<object, RegistryValueKind>> saved = null;
-            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(packageKey))
-            {
-                if (key != null) { saved = key.GetValueNames().ToDictionary(name => name, name => Tuple.Create(key.GetValue(name), key.GetValueKind(name))); }
-            }
+            // The topmost key that the test makes; a package key that was there stays, with its
+            // SkipLoading value put back.
+            string made = new[] { studioKey, studioKey + "\\11.0", studioKey + "\\11.0\\Packages", packageKey }.FirstOrDefault(name => Registry.CurrentUser.OpenSubKey(name) == null);
+            object saved = null;
+            RegistryValueKind savedKind = RegistryValueKind.DWord;
             Registry.CurrentUser.CreateSubKey(studioKey + "\\11.0\\Packages").Close();
-            Registry.CurrentUser.DeleteSubKeyTree(packageKey, false);
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(packageKey, true))
+            {
+                saved = (key == null) ? null : key.GetValue("SkipLoading");
+                if (saved != null) { savedKind = key.GetValueKind("SkipLoading"); }
+                if (key != null) { key.DeleteValue("SkipLoading", false); }
+            }
             try
             {
                 typeof(MireRexPackage).GetMethod("ControlSkipLoading", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Sited(null), null);
@@ -70,12 +73,15 @@ namespace MireRex.Tests
             }
             finally
             {
-                Registry.CurrentUser.DeleteSubKeyTree(made ?? packageKey, false);
-                if (saved != null)
+                if (made != null)
                 {
-                    using (RegistryKey key = Registry.CurrentUser.CreateSubKey(packageKey))
+                    Registry.CurrentUser.DeleteSubKeyTree(made, false);
+                }
+                else
+                {
+                    using (RegistryKey key = Registry.CurrentUser.OpenSubKey(packageKey, true))
                     {
-                        foreach (var value in saved) { key.SetValue(value.Key, value.Value.Item1, value.Value.Item2); }
+                        if (saved != null) { key.SetValue("SkipLoading", saved, savedKind); } else { key.DeleteValue("SkipLoading", false); }
                     }
                 }
             }

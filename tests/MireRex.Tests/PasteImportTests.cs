@@ -82,8 +82,8 @@ namespace MireRex.Tests
         }
 
         /// <summary>
-        /// A foreign key unticked on the foreign keys page stays out of the list that the import
-        /// creates the foreign keys from; those of a table whose page was not opened come in.
+        /// With no foreign keys page opened, the import takes every foreign key of the files; one
+        /// unticked on its page then stays out of the list that the import creates them from.
         /// </summary>
         [Fact]
         public void ForeignKeyUntickedOnItsPageIsNotImported()
@@ -101,6 +101,9 @@ namespace MireRex.Tests
                 new CopyTables { TableSchemaID = 1, TableID = 5, TableSchema = "dbo", TableName = "Lines", IncludeForeignKeys = true }
             });
 
+            Assert.True((bool)this.Call("LoadForeignKeysFile"));
+            Assert.Equal(new[] { "FK_Kept", "FK_Unticked", "FK_Lines" }, ((List<CopyForeignKeys>)this.Field("_foreignKeysList").GetValue(this._model)).Select(item => item.ForeignKeyName));
+
             this.Call("GetReferenciedForeignKeys", 1L, 2L);
             ((List<CopyForeignKeys>)this.Field("_foreignKeysList").GetValue(this._model)).Single(item => item.ForeignKeyName == "FK_Unticked").IsSelected = false;
             Assert.True((bool)this.Call("LoadForeignKeysFile"));
@@ -109,8 +112,8 @@ namespace MireRex.Tests
         }
 
         /// <summary>
-        /// A table without a key is matched on its columns; the #MM_ table holds no computed
-        /// column, so the match leaves them out.
+        /// A table without a key is matched on its columns, two NULLs matching; the #MM_ table
+        /// holds no computed column, so the match leaves them out.
         /// </summary>
         [Fact]
         public void DeleteOfATableWithoutKeyMatchesNoComputedColumn()
@@ -124,7 +127,7 @@ namespace MireRex.Tests
             this.Call("ProcessRawDataDelete", null, "dbo", "Orders", columns);
 
             string script = (string)ModelType.Value.Assembly.GetType("Paste.SqlCommand").GetField("Script").GetValue(null);
-            Assert.Contains("[tempTB].[Price]", script);
+            Assert.Contains("([tempTB].[Price]  = [MainTB].[Price]  OR ([tempTB].[Price] IS NULL AND [MainTB].[Price] IS NULL))", script);
             Assert.DoesNotContain("Total", script);
         }
 

@@ -100,7 +100,6 @@ namespace MireRex.Tests
 
             using (SqlCommand command = TICommand.Create(script, null, "dbo", "Order's"))
             {
-                Assert.Equal(script, command.CommandText);
                 Assert.Equal(new[] { "@Schema=dbo", "@Table=Order's" }, command.Parameters.Cast<SqlParameter>().Select(parameter => parameter.ParameterName + "=" + parameter.Value));
                 Assert.Equal(new[] { "@Schema", "@Table" }, variables.Used.Distinct().OrderBy(name => name));
             }

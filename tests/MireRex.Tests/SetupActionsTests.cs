@@ -38,6 +38,9 @@ namespace MireRex.Tests
             string made = Directory.Exists(Extensions) ? null : Extensions;
             while (made != null && !Directory.Exists(Path.GetDirectoryName(made))) { made = Path.GetDirectoryName(made); }
             Directory.CreateDirectory(Extensions);
+            // An add-in folder that is there is moved aside for the test and put back.
+            bool addInThere = Directory.Exists(AddIn);
+            if (addInThere) Directory.Move(AddIn, AddIn + ".aside");
             try
             {
                 RunSetup("1");
@@ -62,6 +65,7 @@ namespace MireRex.Tests
             finally
             {
                 if (Directory.Exists(AddIn)) Directory.Delete(AddIn, true);
+                if (addInThere) Directory.Move(AddIn + ".aside", AddIn);
                 if (made != null) Directory.Delete(made, true);
             }
         }

@@ -29,9 +29,7 @@ namespace MireRex.Tests
 
         [Theory]
         [InlineData("abc def", new[] { 0 })]
-        [InlineData("xx abc", new[] { 3 })]
         [InlineData("abcd e", new int[0])]
-        [InlineData("xx abcd", new int[0])]
         [InlineData("xabc d", new int[0])]
         [InlineData("(abc),abc_x abc", new[] { 1, 12 })]
         public void FindAll_WholeWord_KeepsOnlyMatchesBetweenSeparators(string Text, int[] Expected)

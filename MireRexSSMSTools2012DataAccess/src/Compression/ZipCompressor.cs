@@ -26,9 +26,10 @@ namespace MireRex.SSMSTools2012.DataAccess.Compression
         /// Zips every file under a folder, the entries named relative to the folder. Level goes
         /// from 0 (stored) to 9 (smallest); the zip format of the framework has three steps: 0
         /// stores, 1 to 5 compress fast, 6 and above compress best. Returns false when the output
-        /// exists and OverrideFile is false.
+        /// exists and OverrideFile is false. OnlyContentsOfFolder is taken as the copy gives it:
+        /// only the folder's contents are zipped.
         /// </summary>
-        public bool Compress(string FolderOrFile, string OutputFile, int Level, bool OverrideFile, bool OnlyContentsOfFolder)
+        public bool Compress(string Folder, string OutputFile, int Level, bool OverrideFile, bool OnlyContentsOfFolder)
         {
             bool returnValue = false;
             string[] files = null;
@@ -37,8 +38,8 @@ namespace MireRex.SSMSTools2012.DataAccess.Compression
 
             try
             {
-                files = Directory.GetFiles(FolderOrFile, "*", SearchOption.AllDirectories);
-                root = Path.GetFullPath(FolderOrFile).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+                files = Directory.GetFiles(Folder, "*", SearchOption.AllDirectories);
+                root = Path.GetFullPath(Folder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
 
                 if (File.Exists(OutputFile))
                 {

@@ -1,13 +1,13 @@
 -- CRUDColumns: the columns of one table or view in column order, for the CRUD window
 -- (CRUDColumns.ToList). string.Format puts the schema at placeholder 0 and the table at 1.
--- PARAMETER_ID is the column id, negative for a column that an insert or update can do without
--- (nullable or with a default), whose parameter the window lets remove.
+-- PARAMETER_ID is the column id, negative for a column outside the primary key that an insert or
+-- update can do without (nullable or with a default), whose parameter the window lets remove.
 -- PARAMETER_NAME is the column name with @ before it and its spaces made underscores; DATA_TYPE
 -- matches DATA_TYPE_NAME of the Types script and DATA_TYPE_LENGTH is what follows a system type
 -- in parentheses (empty for user types and types without one). A column without default gives
 -- NULL, which CRUDColumns reads as the text NULL.
 SELECT
-    CASE WHEN [C].[is_nullable] = 1 OR [DC].[object_id] IS NOT NULL THEN -[C].[column_id] ELSE [C].[column_id] END AS [PARAMETER_ID],
+    CASE WHEN [IC].[column_id] IS NULL AND ([C].[is_nullable] = 1 OR [DC].[object_id] IS NOT NULL) THEN -[C].[column_id] ELSE [C].[column_id] END AS [PARAMETER_ID],
     [C].[column_id] AS [ORDINAL_POSITION],
     N'@' + REPLACE([C].[name], N' ', N'_') AS [PARAMETER_NAME],
     [C].[name] AS [COLUMN_NAME],

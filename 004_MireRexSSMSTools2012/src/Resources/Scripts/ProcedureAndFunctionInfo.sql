@@ -1,9 +1,9 @@
 -- ProcedureAndFunctionInfo: the routine named in the editor and its parameters, for the call
 -- script (MenuController.onClickPrepareFunctionsAndProcedures). string.Format puts the quoted
--- schema (dbo when none was typed, empty only for a typed .name) at placeholder 0 and the quoted
--- name at 1. The first result set gives the routine with its type as fn (scalar function), tf
--- (table function) or p (procedure); the second its parameters in order, where a function's
--- return value has an empty PARAMETER_NAME.
+-- schema (dbo when none was typed, empty when the typed schema part is empty: Sales..name as well
+-- as .name) at placeholder 0 and the quoted name at 1. The first result set gives the routine
+-- with its type as fn (scalar function), tf (table function) or p (procedure); the second its
+-- parameters in order, where a function's return value has an empty PARAMETER_NAME.
 SET NOCOUNT ON;
 
 DECLARE @objectID AS INT;

@@ -1,6 +1,7 @@
 -- TableInformationColumns: the columns of the table in column order (TIColumns), for the table
 -- information window. The flags read YES or NO.
--- The schema and the table come as the parameters @Schema and @Table.
+-- The schema and the table come as the parameters @Schema and @Table; an empty @Schema (a typed
+-- Sales..name or .name) takes the table name alone, as T-SQL reads it: the default schema's.
 SELECT
     [C].[name] AS [ColumnName],
     CASE
@@ -19,5 +20,5 @@ SELECT
 FROM sys.columns [C]
     INNER JOIN sys.types [TY] ON [TY].[user_type_id] = [C].[user_type_id]
     LEFT JOIN sys.default_constraints [DC] ON [DC].[object_id] = [C].[default_object_id]
-WHERE [C].[object_id] = OBJECT_ID(QUOTENAME(@Schema) + N'.' + QUOTENAME(@Table))
+WHERE [C].[object_id] = OBJECT_ID(CASE WHEN @Schema = N'' THEN QUOTENAME(@Table) ELSE QUOTENAME(@Schema) + N'.' + QUOTENAME(@Table) END)
 ORDER BY [C].[column_id];

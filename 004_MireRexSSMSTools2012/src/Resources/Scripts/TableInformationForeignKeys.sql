@@ -1,7 +1,8 @@
 -- TableInformationForeignKeys: one row per column of each foreign key of the table, in key order
 -- (TIForeignKeys), for the table information window. The referenced key is the unique index the
 -- foreign key relies on; the rules read as NO ACTION, CASCADE, SET NULL or SET DEFAULT.
--- The schema and the table come as the parameters @Schema and @Table.
+-- The schema and the table come as the parameters @Schema and @Table; an empty @Schema (a typed
+-- Sales..name or .name) takes the table name alone, as T-SQL reads it: the default schema's.
 SELECT
     SCHEMA_NAME([FK].[schema_id]) AS [ForeignKeySchema],
     [FK].[name] AS [ForeignKeyName],
@@ -24,5 +25,5 @@ FROM sys.foreign_keys [FK]
     INNER JOIN sys.objects [RT] ON [RT].[object_id] = [FK].[referenced_object_id]
     INNER JOIN sys.columns [RC] ON [RC].[object_id] = [FKC].[referenced_object_id] AND [RC].[column_id] = [FKC].[referenced_column_id]
     LEFT JOIN sys.indexes [RI] ON [RI].[object_id] = [FK].[referenced_object_id] AND [RI].[index_id] = [FK].[key_index_id]
-WHERE [FK].[parent_object_id] = OBJECT_ID(QUOTENAME(@Schema) + N'.' + QUOTENAME(@Table))
+WHERE [FK].[parent_object_id] = OBJECT_ID(CASE WHEN @Schema = N'' THEN QUOTENAME(@Table) ELSE QUOTENAME(@Schema) + N'.' + QUOTENAME(@Table) END)
 ORDER BY [FK].[name], [FKC].[constraint_column_id];

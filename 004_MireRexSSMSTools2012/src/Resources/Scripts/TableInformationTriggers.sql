@@ -1,7 +1,8 @@
 -- TableInformationTriggers: the triggers of the table (TITriggers), for the table information
 -- window. The flags read YES or NO, the events are listed with commas and the dates read
 -- yyyy-mm-dd hh:mi:ss.
--- The schema and the table come as the parameters @Schema and @Table.
+-- The schema and the table come as the parameters @Schema and @Table; an empty @Schema (a typed
+-- Sales..name or .name) takes the table name alone, as T-SQL reads it: the default schema's.
 SELECT
     SCHEMA_NAME([O].[schema_id]) AS [TableSchema],
     [O].[name] AS [TableName],
@@ -15,5 +16,5 @@ SELECT
     CONVERT(NVARCHAR(30), [TR].[modify_date], 120) AS [TriggerModifyDate]
 FROM sys.triggers [TR]
     INNER JOIN sys.objects [O] ON [O].[object_id] = [TR].[parent_id]
-WHERE [TR].[parent_id] = OBJECT_ID(QUOTENAME(@Schema) + N'.' + QUOTENAME(@Table))
+WHERE [TR].[parent_id] = OBJECT_ID(CASE WHEN @Schema = N'' THEN QUOTENAME(@Table) ELSE QUOTENAME(@Schema) + N'.' + QUOTENAME(@Table) END)
 ORDER BY [TR].[name];
