@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -58,9 +57,12 @@ namespace MireRex.Tests
             Registry.CurrentUser.CreateSubKey(studioKey + "\\11.0\\Packages").Close();
             using (RegistryKey key = Registry.CurrentUser.OpenSubKey(packageKey, true))
             {
-                saved = (key == null) ? null : key.GetValue("SkipLoading");
-                if (saved != null) { savedKind = key.GetValueKind("SkipLoading"); }
-                if (key != null) { key.DeleteValue("SkipLoading", false); }
+                if (key != null)
+                {
+                    saved = key.GetValue("SkipLoading");
+                    if (saved != null) { savedKind = key.GetValueKind("SkipLoading"); }
+                    key.DeleteValue("SkipLoading", false);
+                }
             }
             try
             {
