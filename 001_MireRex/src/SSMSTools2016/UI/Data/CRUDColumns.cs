@@ -437,7 +437,7 @@ namespace MireRex.SSMSTools2016.UI.Data
         /// <summary>
         /// Uses the connection string and script given to the two-argument constructor; with the
         /// parameterless constructor both are null. The script is a format string where {0} is the
-        /// schema and {1} the table name, inserted as plain text.
+        /// schema and {1} the table name, inserted as text with single quotes doubled.
         /// </summary>
         public List<CRUDColumns> ToList(string TableSchema, string TableName)
         {
@@ -449,7 +449,7 @@ namespace MireRex.SSMSTools2016.UI.Data
                 // A new controller per call, disposed in finally even when the query throws.
                 Db = new DbController(_connectionString);
 
-                Columns = Db.ToList<CRUDColumns>(string.Format(_selectScript, TableSchema, TableName), new object[] { });
+                Columns = Db.ToList<CRUDColumns>(string.Format(_selectScript, (TableSchema ?? string.Empty).Replace("'", "''"), (TableName ?? string.Empty).Replace("'", "''")), new object[] { });
 
             }
             catch (Exception ex)
