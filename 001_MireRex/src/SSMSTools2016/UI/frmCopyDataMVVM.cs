@@ -2848,6 +2848,14 @@ namespace MireRex.SSMSTools2016.UI
                     this.DeleteTemporaryFiles();
 
                 }
+                else
+                {
+
+                    this.DeleteTemporaryFiles();
+
+                    throw new System.Exception("The Copy File could not be compressed.");
+
+                }
 
             }
             catch (System.Exception ex)
@@ -4811,12 +4819,9 @@ namespace MireRex.SSMSTools2016.UI
                 foreach (CopyTableFunctionDependencies ctfd in this._tableFunctionDependenciesList)
                 {
 
-                    foreach (CopyFunctionCode fcItem in this._functionCodeList.FindAll(item => item.FunctionSchema == ctfd.FunctionSchema && item.FunctionName == ctfd.FunctionName))
-                    {
-
-                        fcItem.TableFunctionDependencyID = ctfd.TableFunctionDependencyID;
-
-                    }
+                    // Function code was fetched once per dependency in the same order, so the item
+                    // at the same position belongs to this dependency.
+                    this._functionCodeList[this._tableFunctionDependenciesList.IndexOf(ctfd)].TableFunctionDependencyID = ctfd.TableFunctionDependencyID;
 
                     this.MetaDataTableFunctionDependenciesIDValue += 1;
 
