@@ -356,7 +356,7 @@ namespace MireRex.SSMSTools2016.UI
                 {
                     for (Int32 iIdn = 0; iIdn < value.Count; iIdn++)
 			        {
-                        _indexesList.Find(item => item.IndexID == value[iIdn].IndexID).IsSelected = value[iIdn].IsSelected;
+                        _indexesList.Find(item => item.SchemaID == value[iIdn].SchemaID && item.TableID == value[iIdn].TableID && item.IndexID == value[iIdn].IndexID).IsSelected = value[iIdn].IsSelected;
     		        }
                 }
             }
@@ -2691,8 +2691,8 @@ namespace MireRex.SSMSTools2016.UI
                 {
                     // Sometimes, some progress is marginaly not correct
                     DesimplifyingFilesValue = DesimplifyingFilesMaximum;
+                    _blnReturn = true;
                 }
-                _blnReturn = true;
             }
             catch (Exception ex)
             {
@@ -4067,8 +4067,9 @@ namespace MireRex.SSMSTools2016.UI
 
             try
             {
-                // Always instantiates the foreign keys, because it is the main object that will be interpolating the columns list
-                _foreignKeysList = new List<CopyForeignKeys>();
+                // Instantiates the foreign keys when missing, because it is the main object that will be interpolating the columns list
+                if (_foreignKeysList == null)
+                { _foreignKeysList = new List<CopyForeignKeys>(); }
                 // Get the foreign keys from the Master file for the tables that are going to be imported.
                 if (_foreignKeysList != null)
                 {
