@@ -81,10 +81,10 @@ namespace MireRex.SSMSTools2012.SetupActions
             }
             catch (Exception)
             {
+                throw;
             }
 
-            // Returns 1 whether or not the files were written, so the caller cannot tell success
-            // from failure.
+            // Returns 1 only once both files were written; any failure is passed on to the caller.
             return 1;
         }
 
