@@ -664,7 +664,7 @@ namespace MireRex.SSMSTools2012.SaveFiles.Data
             try
             {
                 vConn = new DbController(_connectionString);
-                vResult = vConn.ToList<CopyForeignKeys>(string.Format(_selectScript, TableSchema, TableName));
+                vResult = vConn.ToList<CopyForeignKeys>(string.Format(_selectScript, EscapeSqlLiteral(TableSchema), EscapeSqlLiteral(TableName)));
             }
             catch (Exception ex)
             {
