@@ -290,7 +290,7 @@ namespace MireRex.SSMSTools2012.SaveFiles.Data
                 // A new controller is opened for each call and always disposed in the finally
                 // block, even when the query throws.
                 _dbController = new DbController(this._connectionString);
-                _result = _dbController.ToList<CopyIndexesColumns>(String.Format(this._selectScript, TableSchema, TableName, IndexName));
+                _result = _dbController.ToList<CopyIndexesColumns>(String.Format(this._selectScript, EscapeSqlLiteral(TableSchema), EscapeSqlLiteral(TableName), EscapeSqlLiteral(IndexName)));
             }
             catch (Exception)
             {
@@ -299,6 +299,11 @@ namespace MireRex.SSMSTools2012.SaveFiles.Data
             finally { if (_dbController != null) { _dbController.Dispose(); } }
 
             return _result;
+        }
+
+        private static String EscapeSqlLiteral(String Value)
+        {
+            return Value == null ? null : Value.Replace("'", "''");
         }
 
         private static String ToJson(List<CopyIndexesColumns> List)
