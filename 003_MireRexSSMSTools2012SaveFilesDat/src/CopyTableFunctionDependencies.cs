@@ -370,7 +370,7 @@ SELECT @bIsFunctionExisting AS [bIsFunctionExisting];";
 
         /// <summary>
         /// The select script is formatted with schema in {0} and table in {1}; the values go in
-        /// unescaped, unlike CheckFunctionExistingScript.
+        /// escaped, like CheckFunctionExistingScript.
         /// </summary>
         public List<CopyTableFunctionDependencies> ToList(String TableSchema, String TableName)
         {
@@ -382,7 +382,7 @@ SELECT @bIsFunctionExisting AS [bIsFunctionExisting];";
                 dbc = new DbController(_connectionString);
                 // Needs the two-argument constructor; with the default one the connection string
                 // and script are null.
-                list = dbc.ToList<CopyTableFunctionDependencies>(String.Format(_selectScript, TableSchema, TableName), new Object[0]);
+                list = dbc.ToList<CopyTableFunctionDependencies>(String.Format(_selectScript, EscapeLiteral(TableSchema), EscapeLiteral(TableName)), new Object[0]);
             }
             catch (Exception ex)
             {
