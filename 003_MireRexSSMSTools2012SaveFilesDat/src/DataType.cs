@@ -638,9 +638,13 @@ namespace MireRex.SSMSTools2012.SaveFiles.Data
 				switch (BasedDataType.ToUpper())
 				{
 					case "FLOAT":
-					case "REAL":
-						// FLOAT and REAL always get (53), whatever precision is stored.
+						// FLOAT always gets (53): SQL Server keeps a float of 24 or less as REAL.
 						result = "(53)";
+						break;
+
+					case "REAL":
+						// REAL takes no size suffix.
+						result = "";
 						break;
 
 					case "NUMERIC":
