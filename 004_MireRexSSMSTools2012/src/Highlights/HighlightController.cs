@@ -751,10 +751,13 @@ namespace MireRex.SSMSTools2012.Highlights
                     this._wpfView.LayoutChanged -= new EventHandler<TextViewLayoutChangedEventArgs>(OnLayoutChanged);
                     this._wpfView.Closed -= new EventHandler(OnWPFViewClosed);
 
+                    List<List<string>> selectedTexts = this._selectedTexts;
+
                     this._wpfView = GetWPFView();
-                    // This builds all the lists again, so every marker text and the stored
-                    // selection are cleared after a rebind.
+                    // This builds the layers again for the new view; the marker texts and the
+                    // stored selection are kept.
                     CreateAllAdornments();
+                    this._selectedTexts = selectedTexts;
 
                     this._wpfView.Selection.SelectionChanged += new EventHandler(OnSelectionChanged);
                     this._wpfView.LayoutChanged += new EventHandler<TextViewLayoutChangedEventArgs>(OnLayoutChanged);
