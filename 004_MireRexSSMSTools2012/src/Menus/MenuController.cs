@@ -183,10 +183,12 @@ namespace MireRex.SSMSTools2012.Menus
             frmHighlightConfiguration frmHighlightConfiguration = null;
             try
             {
+                _isHighlightConfigurationOpen = true;
                 frmHighlightConfiguration = new frmHighlightConfiguration();
-                // The highlight configuration window does not set _isHighlightConfigurationOpen,
-                // so updates it raises do reload the configuration before the icons are refreshed.
+                // While the highlight configuration window is open, _isHighlightConfigurationOpen
+                // is set, so updates it raises refresh the icons without reloading the configuration.
                 frmHighlightConfiguration.StartWindow(_package, Properties.Resources.MMGearIcon, ref Constants.HIGHLIGHT_CONFIGURATION);
+                _isHighlightConfigurationOpen = false;
             }
             catch (Exception ex)
             {
