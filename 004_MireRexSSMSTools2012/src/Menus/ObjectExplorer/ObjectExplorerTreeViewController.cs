@@ -81,8 +81,10 @@ namespace MireRex.SSMSTools2012.Menus.ObjectExplorer
       bool notFound = false;
       int j = 0;
       bool existNode = false;
-      while (true)
+      while (!_objectExplorerTreeView.IsDisposed)
       {
+        _objectExplorerTreeView.Invoke((MethodInvoker)delegate
+        {
         i = 0;
         notFound = false;
         // More controllers than root nodes means at least one connection was closed, so only then
@@ -113,7 +115,9 @@ namespace MireRex.SSMSTools2012.Menus.ObjectExplorer
           // over several seconds.
           if (notFound) _menuControler.RemoveAt(i);
         }
-        // Polls once a second; the loop only ends when the thread is aborted.
+        });
+        // Polls once a second on the tree's own thread; the loop ends when the tree is disposed
+        // or the thread is aborted.
         Thread.Sleep(1000);
       }
     }
