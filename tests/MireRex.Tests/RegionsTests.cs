@@ -35,6 +35,7 @@ namespace MireRex.Tests
             IVsTextView view = new Mock<IVsTextView>().Object;
             IVsTextLines buffer = new Mock<IVsTextLines>().Object;
             IVsHiddenTextSession session = null;
+            IVsHiddenTextSession terminatedSession = new Mock<IVsHiddenTextSession>().Object;
             NewHiddenRegion[] regions = null;
             Mock<IVsTextManager> textManager = new Mock<IVsTextManager>();
             Mock<IVsHiddenTextManager> hiddenTextManager = new Mock<IVsHiddenTextManager>();
@@ -43,7 +44,9 @@ namespace MireRex.Tests
             textManager.Setup(m => m.GetActiveView(1, null, out view));
             Mock.Get(view).Setup(v => v.GetBuffer(out buffer));
             session = hiddenTextSession.Object;
-            hiddenTextManager.Setup(m => m.GetHiddenTextSession(buffer, out session));
+            // The session found is terminated to clear the old folds; the regions go to a new one.
+            hiddenTextManager.Setup(m => m.GetHiddenTextSession(buffer, out terminatedSession));
+            hiddenTextManager.Setup(m => m.CreateHiddenTextSession(0, buffer, null, out session));
             hiddenTextSession.Setup(s => s.AddHiddenRegions(0, It.IsAny<int>(), It.IsAny<NewHiddenRegion[]>(), It.IsAny<IVsEnumHiddenRegions[]>()))
                 .Callback((uint Flags, int Count, NewHiddenRegion[] Regions, IVsEnumHiddenRegions[] Enums) => regions = Regions);
             serviceProvider.Setup(p => p.GetService(typeof(VsTextManagerClass))).Returns(textManager.Object);
@@ -59,6 +62,7 @@ namespace MireRex.Tests
             documentEvents.Raise(e => e.DocumentOpened += null, document.Object);
 
             Assert.Equal(2, regions.Length);
+            Assert.All(regions, r => Assert.Equal((int)HIDDEN_REGION_TYPE.hrtCollapsible, r.iType));
             Assert.Equal(new object[] { "Outer", 0, 0, 5, 11, (IntPtr)0 }, new object[] { regions[0].pszBanner, regions[0].tsHiddenText.iStartLine, regions[0].tsHiddenText.iStartIndex, regions[0].tsHiddenText.iEndLine, regions[0].tsHiddenText.iEndIndex, regions[0].dwClient });
             Assert.Equal(new object[] { "Inner", 2, 2, 4, 13, (IntPtr)1 }, new object[] { regions[1].pszBanner, regions[1].tsHiddenText.iStartLine, regions[1].tsHiddenText.iStartIndex, regions[1].tsHiddenText.iEndLine, regions[1].tsHiddenText.iEndIndex, regions[1].dwClient });
         }

@@ -211,7 +211,7 @@ namespace MireRex.SSMSTools2012.Regions
                     }
                     lcl_index++;
                 }
-                if (lcl_window != null)
+                if (lcl_window != null && FileHash == _applicationObject.ActiveDocument.FullName.GetHashCode())
                 {
                     if (lcl_window.ObjectKind == _windowTypeID)
                     {
@@ -266,6 +266,7 @@ namespace MireRex.SSMSTools2012.Regions
                     // Existing regions are cleared first, so repeated refreshes don't stack
                     // duplicate folds.
                     lcl_session.Terminate();
+                    lcl_hiddenTextManager.CreateHiddenTextSession(0, lcl_buffer, null, out lcl_session);
                     lcl_enums = new IVsEnumHiddenRegions[1];
                     lcl_session.EnumHiddenRegions(0, IntPtr.Zero, null, out lcl_enums[0]);
                     lcl_session.AddHiddenRegions(0, lcl_regions.Length, lcl_regions, lcl_enums);
@@ -523,7 +524,7 @@ namespace MireRex.SSMSTools2012.Regions
                 lcl_return.dwBehavior = 0;
                 lcl_return.dwClient = (IntPtr)RegionPosition.ID;
                 lcl_return.dwState = 1;
-                lcl_return.iType = 0;
+                lcl_return.iType = (int)HIDDEN_REGION_TYPE.hrtCollapsible;
                 lcl_return.pszBanner = RegionPosition.Title;
                 lcl_return.tsHiddenText.iStartLine = RegionPosition.StartLine;
                 lcl_return.tsHiddenText.iStartIndex = RegionPosition.StartIndex;
