@@ -56,6 +56,7 @@ namespace MireRex.Tests
         public void GetDatabaseNameFromCaption_ReadsTheDatabaseOfTheQueryWindow()
         {
             Assert.Equal("Shop", DataServerFunctions.GetDatabaseNameFromCaption("SQLQuery1.sql - SRV.Shop (sa (55))"));
+            Assert.Equal("Shop", DataServerFunctions.GetDatabaseNameFromCaption(@"SQLQuery1.sql - SRV.Shop (DOM\ann.lee (55))"));
         }
 
         [Theory]

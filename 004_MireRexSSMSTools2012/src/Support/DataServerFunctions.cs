@@ -173,11 +173,11 @@ namespace MireRex.SSMSTools2012.Support
 
             try
             {
-                // Takes the text after the first " - ", then the part after its last dot, then
-                // cuts at the first "(". Example: "x - SRV.Shop (sa (55))" gives "Shop". Without a
+                // Takes the text after the first " - ", then the part after its last dot before the
+                // first "(", then cuts at the first "(". Example: "x - SRV.Shop (sa (55))" gives "Shop". Without a
                 // "(" the call throws.
                 Caption = Caption.Substring(Caption.IndexOf(" - ") + 3);
-                result = Caption.Substring(Caption.LastIndexOf(".") + 1);
+                result = Caption.Substring(Caption.LastIndexOf(".", Caption.IndexOf("(")) + 1);
                 result = result.Substring(0, result.IndexOf("(")).Trim();
             }
             catch (Exception ex)
