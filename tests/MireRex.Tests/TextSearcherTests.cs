@@ -36,5 +36,11 @@ namespace MireRex.Tests
         {
             Assert.Equal(Expected, Find(Text, "abc", true, false));
         }
+
+        [Fact]
+        public void FindAll_TakesABackslashAsText()
+        {
+            Assert.Equal(new[] { 9 }, Find(@"EXEC p N'DOM\sa'", @"DOM\sa", false, false));
+        }
     }
 }

@@ -32,12 +32,12 @@ namespace MireRex.SSMSTools2012.Support
             {
                 searchPattern = new StringBuilder();
                 searchPattern.Append("(");
-                // Each character becomes a one-character class "[c-c]{1}". Example: "ab" gives
-                // "([a-a]{1}[b-b]{1})". A "]", "\" or "^" in the word breaks or changes the class.
+                // Each character becomes a one-character class of its code, "[\uXXXX-\uXXXX]{1}". Example: "ab" gives
+                // "([\u0061-\u0061]{1}[\u0062-\u0062]{1})".
                 // An empty word gives "()", which matches everywhere with zero length.
                 foreach (char charItem in SearchWord.ToCharArray())
                 {
-                    searchPattern.AppendFormat("[{0}-{0}]",charItem.ToString());
+                    searchPattern.AppendFormat("[\\u{0:X4}-\\u{0:X4}]", (int)charItem);
                     searchPattern.Append("{1}");
                 }
                 searchPattern.Append(")");
