@@ -350,18 +350,18 @@ namespace MireRex.SSMSTools2012.Tabs
 
 			try
 			{
-				// Each branch applies only when exactly two of the three values are known.
-				if (!string.IsNullOrEmpty(Server) && !string.IsNullOrEmpty(Database) && string.IsNullOrEmpty(User))
+				// Each branch applies when both of its values are known; the first branch that finds a rule wins.
+				if (!string.IsNullOrEmpty(Server) && !string.IsNullOrEmpty(Database))
 				{
 					_retVal = (WindowCondition)_windowConditions.Conditions.Find(item => item.Server == Server && item.Database == Database && item.User == "");
 				}
 
-				if (!string.IsNullOrEmpty(Server) && string.IsNullOrEmpty(Database) && !string.IsNullOrEmpty(User))
+				if (!string.IsNullOrEmpty(Server) && !string.IsNullOrEmpty(User) && _retVal == null)
 				{
 					_retVal = (WindowCondition)_windowConditions.Conditions.Find(item => item.Server == Server && item.Database == "" && item.User == User);
 				}
 
-				if (string.IsNullOrEmpty(Server) && !string.IsNullOrEmpty(Database) && !string.IsNullOrEmpty(User))
+				if (!string.IsNullOrEmpty(Database) && !string.IsNullOrEmpty(User) && _retVal == null)
 				{
 					_retVal = (WindowCondition)_windowConditions.Conditions.Find(item => item.Server == "" && item.Database == Database && item.User == User);
 				}
