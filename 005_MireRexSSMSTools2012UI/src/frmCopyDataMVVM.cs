@@ -2085,13 +2085,13 @@ namespace MireRex.SSMSTools2012.UI
                             {
                                 try
                                 {
-                                    // index advances only when GetOrdinal succeeds. When a column
-                                    // is not found, its slot is not filled and the remaining
-                                    // columns move up one slot.
+                                    // index advances for every column. When a column is not
+                                    // found, its slot keeps -1 and the read loop skips it.
+                                    ordinalPosition[index] = -1;
                                     ordinalPosition[index] = myReader.GetOrdinal(citem.ColumnName);
-                                    index++;
                                 }
                                 catch (Exception) { } //COLUMN ONLY EXISTS IN ONE TABLE, IN THE OTHER IS MISSING, JUST IGNORE
+                                index++;
                             }
 
                             //INFORMATION
@@ -2108,7 +2108,7 @@ namespace MireRex.SSMSTools2012.UI
                                 {
                                     // Computed columns get no stored value, but index still
                                     // advances so that the next column reads its own ordinal.
-                                    if(citem.IsComputed == false)
+                                    if(citem.IsComputed == false && ordinalPosition[index] > -1)
                                         tableValues.SetValue(citem.OrdinalPosition, citem.CopyDataType, myReader.GetValue(ordinalPosition[index]));
 
                                     index++;
@@ -2329,9 +2329,8 @@ namespace MireRex.SSMSTools2012.UI
 
                         foreach (CopyTableFunctionDependencies ctfd in this._tableFunctionDependenciesList.FindAll(item => item.TableSchemaID == ct.TableSchemaID && item.TableID == ct.TableID))
                         {
-                            // Function code is found by TableFunctionDependencyID. When several
-                            // dependencies name the same function, SetTableFunctionDependenciesID
-                            // leaves the ID of the last one processed on that code row.
+                            // Function code is found by TableFunctionDependencyID. Each dependency
+                            // has its own code row, so shared functions keep every ID.
                             currentFunctionCodeList.Add(this._functionCodeList.Find(fcItem => fcItem.TableFunctionDependencyID == ctfd.TableFunctionDependencyID));
                         }
 
@@ -3140,15 +3139,14 @@ namespace MireRex.SSMSTools2012.UI
             {
                 this.MetaDataTableFunctionDependenciesIDMaximum = _tableFunctionDependenciesList.Count;
                 this.MetaDataTableFunctionDependenciesIDValue = 0;
+                Int32 codePosition = 0;
                 
                 foreach (CopyTableFunctionDependencies ctfd in this._tableFunctionDependenciesList)
                 {
-                    // All code rows for this function receive this dependency's ID, so with shared
-                    // functions the last dependency in the list wins.
-                    foreach (CopyFunctionCode fc in this._functionCodeList.FindAll(item => item.FunctionSchema == ctfd.FunctionSchema && item.FunctionName == ctfd.FunctionName))
-                    {
-                        fc.TableFunctionDependencyID = ctfd.TableFunctionDependencyID;
-                    }
+                    // The code row at the same position was fetched for this dependency in
+                    // GetTableFunctionDependenciesList, so it receives this dependency's ID.
+                    this._functionCodeList[codePosition].TableFunctionDependencyID = ctfd.TableFunctionDependencyID;
+                    codePosition++;
 
                     this.MetaDataTableFunctionDependenciesIDValue++;
                 }
