@@ -46,9 +46,9 @@ namespace MireRex.SSMSTools2012.UI
                 // here turns them back on, so the page navigated to has to re-enable them.
                 MVVMData.IsImportButtonEnabled = false;
                 MVVMData.IsCancelButtonEnabled = false;
-                // SelectedItem is the row whose button was clicked only if clicking selected that
-                // row; if nothing is selected the cast yields null and the property read throws.
-                MVVMData.GetReferenciedCheckConstraints(((SaveFiles.Data.CopyTables)dgTables.SelectedItem).TableSchemaID, ((SaveFiles.Data.CopyTables)dgTables.SelectedItem).TableID);
+                // The clicked button's DataContext is the row item whose button was clicked,
+                // whether or not that row is selected.
+                MVVMData.GetReferenciedCheckConstraints(((SaveFiles.Data.CopyTables)((FrameworkElement)sender).DataContext).TableSchemaID, ((SaveFiles.Data.CopyTables)((FrameworkElement)sender).DataContext).TableID);
                 MVVMData.MoveToCheckContraintPage();
             }
             catch (Exception ex)
@@ -64,7 +64,7 @@ namespace MireRex.SSMSTools2012.UI
             {
                 MVVMData.IsImportButtonEnabled = false;
                 MVVMData.IsCancelButtonEnabled = false;
-                MVVMData.GetReferenciedForeignKeys(((SaveFiles.Data.CopyTables)dgTables.SelectedItem).TableSchemaID, ((SaveFiles.Data.CopyTables)dgTables.SelectedItem).TableID);
+                MVVMData.GetReferenciedForeignKeys(((SaveFiles.Data.CopyTables)((FrameworkElement)sender).DataContext).TableSchemaID, ((SaveFiles.Data.CopyTables)((FrameworkElement)sender).DataContext).TableID);
                 MVVMData.MoveToForeignKeysPage();
             }
             catch (Exception ex)
@@ -79,7 +79,7 @@ namespace MireRex.SSMSTools2012.UI
             {
                 MVVMData.IsImportButtonEnabled = false;
                 MVVMData.IsCancelButtonEnabled = false;
-                MVVMData.GetReferenciedIndex(((SaveFiles.Data.CopyTables)dgTables.SelectedItem).TableSchemaID, ((SaveFiles.Data.CopyTables)dgTables.SelectedItem).TableID);
+                MVVMData.GetReferenciedIndex(((SaveFiles.Data.CopyTables)((FrameworkElement)sender).DataContext).TableSchemaID, ((SaveFiles.Data.CopyTables)((FrameworkElement)sender).DataContext).TableID);
                 MVVMData.MoveToIndexesPage();
             }
             catch (Exception ex)
