@@ -203,8 +203,11 @@ namespace MireRex.SSMSTools2016.Menus
                             }
                             // Deleting the selection and then inserting at the caret replaces the
                             // selected name with the generated script.
-                            TSelection.Delete(1);
-                            TSelection.Insert(FinalCode, 1);
+                            if (FinalCode != null)
+                            {
+                                TSelection.Delete(1);
+                                TSelection.Insert(FinalCode, 1);
+                            }
                         }
                         else
                         {
