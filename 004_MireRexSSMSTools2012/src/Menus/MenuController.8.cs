@@ -44,7 +44,7 @@ namespace MireRex.SSMSTools2012.Menus
                 connectionString = Support.DataServerFunctions.GetConnectionString((ScriptFactory)ServiceCache.ScriptFactory, databaseName, true);
                 // Discover server name from connection string.
                 serverName = connectionString.Substring(connectionString.IndexOf("Server=") + 7,
-                                                        (connectionString.IndexOf(";", connectionString.IndexOf("Server=") + 7) - 7));
+                                                        (connectionString.IndexOf(";", connectionString.IndexOf("Server=") + 7) - (connectionString.IndexOf("Server=") + 7)));
                 #endregion
 
                 #region Building Store Procedures and table definitions.
