@@ -718,7 +718,7 @@ namespace MireRex.SSMSTools2016.Highlights
         /// the snapshot of the current view. This catches the case where the active document is no
         /// longer the one this view shows. Handlers are detached from the old view before the
         /// switch and attached to the new one after, so each view gets one subscription from here.
-        /// The adornment lists are rebuilt for the new view.
+        /// The adornment layers are rebuilt for the new view, and the stored texts are kept.
         /// </summary>
         private void ReStartInstance(string CurrentText)
         {
@@ -730,8 +730,11 @@ namespace MireRex.SSMSTools2016.Highlights
                     _wpfView.LayoutChanged -= new EventHandler<TextViewLayoutChangedEventArgs>(OnLayoutChanged);
                     _wpfView.Closed -= new EventHandler(OnWPFViewClosed);
 
+                    List<List<string>> selectedTexts = _selectedTexts;
+
                     _wpfView = GetWPFView();
                     CreateAllAdornments();
+                    _selectedTexts = selectedTexts;
 
                     _wpfView.Selection.SelectionChanged += new EventHandler(OnSelectionChanged);
                     _wpfView.LayoutChanged += new EventHandler<TextViewLayoutChangedEventArgs>(OnLayoutChanged);
