@@ -387,9 +387,9 @@ SELECT @bIsFunctionExisting AS [bIsFunctionExisting];";
                 try
                 {
                     zDBController = new DbController(_connectionString);
-                    // The schema and table name are placed into the script as they are. Unlike the
-                    // existence check, no quotes are doubled here.
-                    zReturn = zDBController.ToList<CopyTableFunctionDependencies>(string.Format(_selectScript, TableSchema, TableName));
+                    // As in the existence check, single quotes in the schema and table name are
+                    // doubled before they are placed into the script.
+                    zReturn = zDBController.ToList<CopyTableFunctionDependencies>(string.Format(_selectScript, TableSchema?.Replace("'", "''"), TableName?.Replace("'", "''")));
                 }
                 catch (Exception exc)
                 {
