@@ -312,9 +312,9 @@ namespace MireRex.SSMSTools2016.SaveFiles.Data
 
 
         /// <summary>
-        /// Returns the definition ready to sit inside a single-quoted SQL literal. Double quotes
-        /// become two single quotes first, then every single quote is doubled. So a"b becomes a''b
-        /// and then a''''b. A null or empty definition gives "". The setter discards its value.
+        /// Returns the definition ready to sit inside a single-quoted SQL literal. Every single
+        /// quote is doubled, so a'b becomes a''b. A null or empty definition gives "". The setter
+        /// discards its value.
         /// </summary>
         [JsonIgnore]
         [IgnoreDbField]
@@ -328,7 +328,7 @@ namespace MireRex.SSMSTools2016.SaveFiles.Data
 
                 if (!String.IsNullOrEmpty(this.CheckConstraintDefinition))
                 {
-                    _result = this.CheckConstraintDefinition.Replace("\"", "''").Replace("'", "''");
+                    _result = this.CheckConstraintDefinition.Replace("'", "''");
                 }
                 else
                 {
