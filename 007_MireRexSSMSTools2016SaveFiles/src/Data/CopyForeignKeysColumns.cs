@@ -375,8 +375,8 @@ namespace MireRex.SSMSTools2016.SaveFiles.Data
 
         /// <summary>
         /// Opens a DbController for this call only and always disposes it, even when the query
-        /// throws. The arguments are put into the select script as text, so quoting depends on that
-        /// script.
+        /// throws. The arguments are put into the select script as text with single quotes doubled,
+        /// so the script is expected to place them inside quoted literals.
         /// </summary>
         public List<CopyForeignKeysColumns> ToList(string TableSchema, string TableName, string ForeignKeyName)
         {
@@ -386,7 +386,7 @@ namespace MireRex.SSMSTools2016.SaveFiles.Data
             try
             {
                 l_DbController = new DbController(this._connectionString);
-                l_Result = l_DbController.ToList<CopyForeignKeysColumns>(string.Format(this._selectScript, TableSchema, TableName, ForeignKeyName));
+                l_Result = l_DbController.ToList<CopyForeignKeysColumns>(string.Format(this._selectScript, TableSchema?.Replace("'", "''"), TableName?.Replace("'", "''"), ForeignKeyName?.Replace("'", "''")));
             }
             catch (Exception ex)
             {
