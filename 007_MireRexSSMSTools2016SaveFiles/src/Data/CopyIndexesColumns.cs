@@ -337,7 +337,10 @@ namespace MireRex.SSMSTools2016.SaveFiles.Data
             {
                 _db = new DbController(_connectionString);
 
-                _fullList = _db.ToList<CopyIndexesColumns>(string.Format(_selectScript, TableSchema, TableName, IndexName));
+                _fullList = _db.ToList<CopyIndexesColumns>(string.Format(_selectScript,
+                                                                         EscapeText(TableSchema),
+                                                                         EscapeText(TableName),
+                                                                         EscapeText(IndexName)));
             }
             catch (Exception _ex)
             {
@@ -350,6 +353,14 @@ namespace MireRex.SSMSTools2016.SaveFiles.Data
             }
 
             return _fullList;
+        }
+
+        /// <summary>
+        /// Doubles single quotes so a name stays inside its SQL string literal.
+        /// </summary>
+        private static string EscapeText(string Value)
+        {
+            return Value == null ? null : Value.Replace("'", "''");
         }
 
         /// <summary>
