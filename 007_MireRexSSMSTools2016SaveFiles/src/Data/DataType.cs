@@ -447,15 +447,15 @@ namespace MireRex.SSMSTools2016.SaveFiles.Data {
 
 		#region Class Private Methods
 		/// <summary>
-		/// Matching is case-sensitive, so a name not in upper case, such as "int", falls to the
-		/// default 'y'. The codes are 'n' numeric, 's' string, 'd' date/time, 'b' bit and 'y' for
+		/// Matching ignores case, so "int" and "INT" give the same code. The codes are 'n' numeric,
+		/// 's' string, 'd' date/time, 'b' bit and 'y' for
 		/// everything else.
 		/// </summary>
 		private char GetCharType(string DataTypeName) {
 			char _ret_val = 'y';
 
 			try {
-				switch (DataTypeName) {
+				switch (DataTypeName == null ? null : DataTypeName.ToUpperInvariant()) {
 					//Numeric values
 					case "BIGINT":
 					case "DECIMAL":
