@@ -1777,12 +1777,13 @@ namespace MireRex.WPF.Controls
             }
         }
         /// <summary>
-        /// Rejects a character if the current text with it appended at the end would exceed 255.
+        /// Rejects a character if the text with it inserted at the caret, replacing any selection,
+        /// would exceed 255.
         /// For example, "25" plus "6" gives 256 and is refused, while "25" plus "5" is allowed.
         /// </summary>
         private void OnMaximum_TextChanged(object sender, System.Windows.Input.TextCompositionEventArgs e)
         {
-            if (Convert.ToInt64(((TextBox)sender).Text + e.Text) > 255)
+            if (Convert.ToInt64(((TextBox)sender).Text.Remove(((TextBox)sender).SelectionStart, ((TextBox)sender).SelectionLength).Insert(((TextBox)sender).SelectionStart, e.Text)) > 255)
             {
                 e.Handled = true;
             }
@@ -1851,12 +1852,18 @@ namespace MireRex.WPF.Controls
         {
             if (this._selectedHTMLColorText.Text.Trim().Length == 6)
             {
-                Color Color = (Color)ColorConverter.ConvertFromString("#" + this._selectedHTMLColorText.Text.Trim());
+                try
+                {
+                    Color Color = (Color)ColorConverter.ConvertFromString("#" + this._selectedHTMLColorText.Text.Trim());
 
-                this._selectedColorTextR.Text = Color.R.ToString();
-                this._selectedColorTextG.Text = Color.G.ToString();
-                this._selectedColorTextB.Text = Color.B.ToString();
-                this._selectedColorRectangle.Fill = new SolidColorBrush(Color);
+                    this._selectedColorTextR.Text = Color.R.ToString();
+                    this._selectedColorTextG.Text = Color.G.ToString();
+                    this._selectedColorTextB.Text = Color.B.ToString();
+                    this._selectedColorRectangle.Fill = new SolidColorBrush(Color);
+                }
+                catch (FormatException)
+                {
+                }
             }
         }
 
