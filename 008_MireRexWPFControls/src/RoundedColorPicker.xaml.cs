@@ -915,6 +915,7 @@ namespace MireRex.WPF.Controls
                 // decodes it from that stream.
                 _memoryStreamImg = new MemoryStream();
                 Properties.Resources.SelectorIcon.Save(_memoryStreamImg, ImageFormat.Png);
+                _memoryStreamImg.Position = 0;
                 myResourceImage = new System.Windows.Media.Imaging.BitmapImage();
                 myResourceImage.BeginInit();
                 myResourceImage.StreamSource = _memoryStreamImg;
