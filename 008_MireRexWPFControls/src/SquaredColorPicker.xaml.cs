@@ -603,6 +603,7 @@ namespace MireRex.WPF.Controls
                 // Writes the resource bitmap into the stream as PNG. That stream is the only input
                 // for the BitmapImage below.
                 Properties.Resources.SelectorIcon.Save(memoryStream, System.Drawing.Imaging.ImageFormat.Png);
+                memoryStream.Position = 0;
                 // Create BitmapImage 
                 bitmapImage = new BitmapImage();
                 // StreamSource and CacheOption are set between BeginInit and EndInit, so the image
