@@ -197,9 +197,8 @@ namespace MireRex.SSMSTools2012.SaveFiles.Data
 		}
 
 		/// <summary>
-		/// Doubles quotes so the definition can sit inside a single-quoted SQL literal; a double
-		/// quote becomes two single quotes, then every single quote is doubled again, so one double
-		/// quote ends as four single quotes. The setter discards any value.
+		/// Doubles single quotes so the definition can sit inside a single-quoted SQL literal; a
+		/// double quote stays as it is. The setter discards any value.
 		/// </summary>
 		[JsonIgnore, IgnoreDbField]
 		public string CheckConstraintDefinitionScript
@@ -209,7 +208,7 @@ namespace MireRex.SSMSTools2012.SaveFiles.Data
 				string checkConstraintDefinitionScript = null;
 
 				if (!String.IsNullOrEmpty(this.CheckConstraintDefinition))
-					checkConstraintDefinitionScript = this.CheckConstraintDefinition.Replace("\"", "''").Replace("'", "''");
+					checkConstraintDefinitionScript = this.CheckConstraintDefinition.Replace("'", "''");
 				else
 					checkConstraintDefinitionScript = "";
 

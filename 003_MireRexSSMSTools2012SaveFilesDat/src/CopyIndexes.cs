@@ -358,8 +358,8 @@ namespace MireRex.SSMSTools2012.SaveFiles.Data
 		}
 
 		/// <summary>
-		/// Turns each double quote and each single quote into two single quotes, so a"b'c becomes
-		/// a''b''c. A null or empty filter gives an empty string, never null.
+		/// Doubles each single quote, so a"b'c becomes a"b''c. A null or empty filter gives an
+		/// empty string, never null.
 		/// </summary>
 		[JsonIgnore]
 		[IgnoreDbField]
@@ -368,7 +368,7 @@ namespace MireRex.SSMSTools2012.SaveFiles.Data
 			get
 			{
 				string script = null;
-				if (!string.IsNullOrEmpty(this.FilterDefinition)) { script = this.FilterDefinition.Replace("\"", "''").Replace("'", "''"); } else { script = ""; }
+				if (!string.IsNullOrEmpty(this.FilterDefinition)) { script = this.FilterDefinition.Replace("'", "''"); } else { script = ""; }
 				return script;
 			}
 			set

@@ -118,9 +118,8 @@ namespace MireRex.SSMSTools2016.SaveFiles.Data
         public string FilterDefinition { get; set; } = null;
 
         /// <summary>
-        /// Turns the filter text into a form usable inside a single-quoted SQL literal: double
-        /// quotes and single quotes both become two single quotes, so "x = 'a'" becomes "x =
-        /// ''a''". Null or empty gives "".
+        /// Turns the filter text into a form usable inside a single-quoted SQL literal: single
+        /// quotes are doubled, so "x = 'a'" becomes "x = ''a''". Null or empty gives "".
         /// </summary>
         [JsonIgnore]
         [IgnoreDbField]
@@ -131,7 +130,7 @@ namespace MireRex.SSMSTools2016.SaveFiles.Data
                 string l_Script = null;
 
                 if (!string.IsNullOrEmpty(FilterDefinition))
-                    l_Script = FilterDefinition.Replace("\"", "''").Replace("'", "''");
+                    l_Script = FilterDefinition.Replace("'", "''");
                 else
                     l_Script = "";
 
