@@ -325,7 +325,8 @@ namespace MireRex.SSMSTools2012.SaveFiles.Data
 		#region Helper Methods
 
 		/// <summary>
-		/// The select script is a format string taking schema as {0} and table as {1}.
+		/// The select script is a format string taking schema as {0} and table as {1}, single
+		/// quotes doubled.
 		/// </summary>
 		public List<CopyCheckConstraints> ToList(string TableSchema, string TableName)
 		{
@@ -335,7 +336,7 @@ namespace MireRex.SSMSTools2012.SaveFiles.Data
 			try
 			{
 				dbConn = new DbController(_connectionString);
-				list = dbConn.ToList<CopyCheckConstraints>(String.Format(_selectScript, TableSchema, TableName));
+				list = dbConn.ToList<CopyCheckConstraints>(String.Format(_selectScript, TableSchema?.Replace("'", "''"), TableName?.Replace("'", "''")));
 			}
 			catch (Exception exc)
 			{

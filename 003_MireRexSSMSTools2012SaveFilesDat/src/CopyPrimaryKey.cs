@@ -289,7 +289,7 @@ namespace MireRex.SSMSTools2012.SaveFiles.Data
 
         /// <summary>
         /// The select script is a format string with {0} as the schema and {1} as the table,
-        /// inserted as plain text.
+        /// inserted as text with single quotes doubled.
         /// </summary>
         public List<CopyPrimaryKey> ToList(String TableSchema, String TableName)
         {
@@ -301,7 +301,7 @@ namespace MireRex.SSMSTools2012.SaveFiles.Data
                 // A new controller is opened for each call and always disposed in the finally
                 // block.
                 _dbController = new DbController(this._connectionString);
-                _result = _dbController.ToList<CopyPrimaryKey>(String.Format(this._selectScript, TableSchema, TableName));
+                _result = _dbController.ToList<CopyPrimaryKey>(String.Format(this._selectScript, TableSchema?.Replace("'", "''"), TableName?.Replace("'", "''")));
             }
             catch (Exception)
             {

@@ -735,8 +735,8 @@ namespace MireRex.SSMSTools2012.SaveFiles.Data
 
         /// <summary>
         /// Requires the constructor that sets the connection string and the select script. The
-        /// schema and table name are formatted into the script as {0} and {1}, and the rows are
-        /// mapped through SELECT_FIELDS.
+        /// schema and table name, single quotes doubled, are formatted into the script as {0} and
+        /// {1}, and the rows are mapped through SELECT_FIELDS.
         /// </summary>
         public List<CopyTablesColumns> ToList(string TableSchema, string TableName)
         {
@@ -745,7 +745,7 @@ namespace MireRex.SSMSTools2012.SaveFiles.Data
             try
             {
                 dbCtrl = new DbController(this._connectionString);
-                result = dbCtrl.ToList<CopyTablesColumns>(string.Format(this._selectScript, TableSchema, TableName), new object[0]);
+                result = dbCtrl.ToList<CopyTablesColumns>(string.Format(this._selectScript, TableSchema?.Replace("'", "''"), TableName?.Replace("'", "''")), new object[0]);
             }
             catch (Exception ex)
             {

@@ -324,7 +324,7 @@ namespace MireRex.SSMSTools2012.UI.Data
         /// <summary>
         /// Opens a new controller per call and always disposes it in finally, even when the query
         /// fails. Example: schema "dbo", table "Orders" fill {0} and {1}. Values are inserted as
-        /// text, not as SQL parameters.
+        /// text with single quotes doubled, not as SQL parameters.
         /// </summary>
         public List<CRUDColumns> ToList(string TableSchema, string TableName)
         {
@@ -334,7 +334,7 @@ namespace MireRex.SSMSTools2012.UI.Data
             try
             {
                 dbController = new DbController(_connectionString);
-                result = dbController.ToList<CRUDColumns>(string.Format(_selectScript, TableSchema, TableName));
+                result = dbController.ToList<CRUDColumns>(string.Format(_selectScript, TableSchema?.Replace("'", "''"), TableName?.Replace("'", "''")));
             }
             catch (Exception ex)
             {
