@@ -2082,7 +2082,6 @@ namespace MireRex.SSMSTools2012.UI
                 {
                     this.DesimplifyingFilesValue = this.DesimplifyingFilesMaximum;
                 }
-                returnValue = true;
             }
             catch (System.Exception Ex)
             {
