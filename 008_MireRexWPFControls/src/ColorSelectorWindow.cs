@@ -1400,6 +1400,7 @@ namespace MireRex.WPF.Controls
                 Encoder.Frames.Add(BitmapFrame.Create(Target));
                 MemoryStream = new MemoryStream();
                 Encoder.Save(MemoryStream);
+                MemoryStream.Position = 0;
                 BitmapImage = new BitmapImage();
                 BitmapImage.BeginInit();
                 BitmapImage.StreamSource = MemoryStream;
@@ -1881,6 +1882,7 @@ namespace MireRex.WPF.Controls
             {                
                 MS = new MemoryStream();
                 Source.Save(MS, System.Drawing.Imaging.ImageFormat.Png);
+                MS.Position = 0;
                 BI = new BitmapImage();
                 BI.BeginInit();
                 BI.StreamSource = MS;

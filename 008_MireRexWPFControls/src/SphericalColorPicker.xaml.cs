@@ -686,6 +686,7 @@ namespace MireRex.WPF.Controls
                 // The resource is a System.Drawing image. It is written out as PNG into memory so
                 // that WPF's BitmapImage can decode it.
                 Properties.Resources.SelectorIcon.Save(_MemoryStream, System.Drawing.Imaging.ImageFormat.Png);
+                _MemoryStream.Position = 0;
 
                 _BitmapImage = new BitmapImage();
                 _BitmapImage.BeginInit();
