@@ -44,7 +44,7 @@ namespace MireRex.Tests
         {
             string[] methods = { "LoadForeignKeysFile", "GetReferenciedForeignKeys", "ProcessRawDataDelete", "GetDistinctValue", "EscapeSqlIdentifier" };
             string[] plainTypes = { "string", "bool", "int", "long", "DateTime" };
-            SyntaxNode source = CSharpSyntaxTree.ParseText(File.ReadAllText(Path.Combine(FindRoot(), "005_MireRexSSMSTools2012UI", "src", "frmPasteDataMVVM.cs"))).GetRoot();
+            SyntaxNode source = CSharpSyntaxTree.ParseText(File.ReadAllText(Path.Combine(FindRoot(), "MireRexSSMSTools2012UI", "src", "frmPasteDataMVVM.cs"))).GetRoot();
             IEnumerable<MemberDeclarationSyntax> members = source.DescendantNodes().OfType<FieldDeclarationSyntax>()
                 .Where(field => plainTypes.Contains(field.Declaration.Type.ToString()) || field.Declaration.Type.ToString().StartsWith("List<"))
                 .Concat<MemberDeclarationSyntax>(source.DescendantNodes().OfType<MethodDeclarationSyntax>().Where(method => methods.Contains(method.Identifier.Text)));

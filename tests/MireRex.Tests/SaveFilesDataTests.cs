@@ -12,7 +12,7 @@ using Xunit;
 namespace MireRex.Tests
 {
     /// <summary>
-    /// The copy file: what the copy wizard saves with 003's classes, the paste wizard loads back.
+    /// The copy file: what the copy wizard saves with the SaveFiles classes, the paste wizard loads back.
     /// </summary>
     public class SaveFilesDataTests : IDisposable
     {
@@ -136,7 +136,7 @@ namespace MireRex.Tests
         }
 
         /// <summary>
-        /// The scripts that 003 builds for the paste side keep names with quotes and brackets as
+        /// The scripts that SaveFiles builds for the paste side keep names with quotes and brackets as
         /// one literal or identifier each.
         /// </summary>
         [Fact]

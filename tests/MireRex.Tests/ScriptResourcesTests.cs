@@ -22,7 +22,7 @@ namespace MireRex.Tests
     {
         /// <summary>
         /// How each caller fills its script: raw names where it passes them as they are, quotes
-        /// doubled where it escapes them, and the script parts that 003 builds.
+        /// doubled where it escapes them, and the script parts that SaveFiles builds.
         /// </summary>
         private static readonly Dictionary<string, Func<string, string>> Fills = new Dictionary<string, Func<string, string>>
         {
