@@ -77,7 +77,7 @@ namespace MireRex.SSMSTools2016.Menus
         /// them.
         /// </summary>
         private static List<ObjectExplorerMenuController> _oemController = null;
-        private static ObjectExplorerTreeViewController _oeThreeViewController = null;
+        private static ObjectExplorerTreeViewController _oeTreeViewController = null;
 
 
         #region "Pseudo Code Marker Styles"

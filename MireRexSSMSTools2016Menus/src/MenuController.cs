@@ -105,7 +105,7 @@ namespace MireRex.SSMSTools2016.Menus
                     _highlightControllers = new List<HighlightController>();
                     _gridResultController = new List<GridResultController>();
                     _oemController = new List<ObjectExplorerMenuController>();
-                    _oeThreeViewController = new ObjectExplorerTreeViewController();
+                    _oeTreeViewController = new ObjectExplorerTreeViewController();
                     _crudConditions = new CRUDConfiguration();
 
                     // The handler is attached once, inside the guarded block. Every configuration

@@ -143,7 +143,7 @@ namespace MireRex.SSMSTools2012.Highlights
         /// given by this GUID. In every other case, and when reading the selection throws, it
         /// returns "". It never returns null.
         /// </summary>
-        private string WindowTetSelection
+        private string WindowTextSelection
         {
             get
             {
@@ -182,7 +182,7 @@ namespace MireRex.SSMSTools2012.Highlights
 
             try
             {
-                currentSelection = this.WindowTetSelection;
+                currentSelection = this.WindowTextSelection;
 
                 if (!string.IsNullOrEmpty(currentSelection))
                 {
@@ -289,7 +289,7 @@ namespace MireRex.SSMSTools2012.Highlights
         /// <summary>
         /// Slot 0 holds at most one string. The first event only stores the text and does not paint
         /// it; later events repaint only when the text changes, which saves a redraw for every
-        /// caret move inside the same selection. Because WindowTetSelection never returns null, the
+        /// caret move inside the same selection. Because WindowTextSelection never returns null, the
         /// null branch can only be reached if slot 0 was set elsewhere.
         /// </summary>
         private void OnSelectionChanged(object sender, object e)
@@ -298,7 +298,7 @@ namespace MireRex.SSMSTools2012.Highlights
 
             try
             {
-                wTextSelection = this.WindowTetSelection;
+                wTextSelection = this.WindowTextSelection;
 
                 if (this._selectedTexts[HighlightController.SELECTION_HIGHLIGHT_ADORNMENT_POSITION].Count == 0)
                 {

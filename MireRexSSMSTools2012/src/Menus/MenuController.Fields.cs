@@ -62,7 +62,7 @@ namespace MireRex.SSMSTools2012.Menus
 		/// which keys them by server name and user name.
 		/// </summary>
 		private static List<ObjectExplorerMenuController> _oemController = null;
-		private static ObjectExplorerTreeViewController _oeThreeViewController = null;
+		private static ObjectExplorerTreeViewController _oeTreeViewController = null;
 
 		/// <summary>
 		/// Every button the creators add, kept so that their Click handlers live as long as the

@@ -293,7 +293,7 @@ namespace MireRex.SSMSTools2012.Menus
             try
             {
                 objectExplorerService = (IObjectExplorerService)ServiceProvider.GetService(typeof(IObjectExplorerService));
-                _oeThreeViewController.StartController(ref objectExplorerService, ref _oemController);
+                _oeTreeViewController.StartController(ref objectExplorerService, ref _oemController);
                 objectExplorerService.GetSelectedNodes(out nodeCount, out nodes);
                 if (nodeCount > 0)
                 {

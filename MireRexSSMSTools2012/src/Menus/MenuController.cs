@@ -70,7 +70,7 @@ namespace MireRex.SSMSTools2012.Menus
                     _gridResultController = new List<GridResultController>();
                     _oemController = new List<ObjectExplorerMenuController>();
                     _buttons = new List<CommandBarButton>();
-                    _oeThreeViewController = new ObjectExplorerTreeViewController();
+                    _oeTreeViewController = new ObjectExplorerTreeViewController();
                     _crudConditions = new CRUDConfiguration();
 
                     // Subscribed before the buttons exist, so an update raised during the

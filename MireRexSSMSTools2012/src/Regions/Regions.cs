@@ -24,7 +24,7 @@ namespace MireRex.SSMSTools2012.Regions
         private List<RegionText> _regionTexts = null;
         private System.Threading.Thread _eventThread = null;
         private string _windowTypeID = "{8E7B96A8-E33D-11D0-A6D5-00C04FB67F6A}";
-        private bool _thradEventMapped = false;
+        private bool _threadEventMapped = false;
         #endregion
 
         #region constructors
@@ -37,8 +37,8 @@ namespace MireRex.SSMSTools2012.Regions
             _applicationObject = ApplicationObject;
             _package = Package;
             _regionTexts = new List<RegionText>();
-            _eventThread = new System.Threading.Thread(TextChangedTread);
-            _eventThread.Name = "TextChangedTread";
+            _eventThread = new System.Threading.Thread(TextChangedThread);
+            _eventThread.Name = "TextChangedThread";
             _eventThread.IsBackground = true;
             _eventThread.Start();
             MapEvents();
@@ -296,10 +296,10 @@ namespace MireRex.SSMSTools2012.Regions
                 if (!_regionTexts.Exists(item => item.FileHash == FileHash))
                 {
                     _regionTexts.Add(new RegionText(FileHash, TextLength));
-                    if (!_thradEventMapped)
+                    if (!_threadEventMapped)
                     {
                         RegionText.TextChange += OnTextChange;
-                        _thradEventMapped = true;
+                        _threadEventMapped = true;
                     }
                 }
             }
@@ -437,7 +437,7 @@ namespace MireRex.SSMSTools2012.Regions
         /// Background loop that runs for the life of the process. Every 2 seconds it reads the full
         /// text of each editor window and compares its length with the stored one.
         /// </summary>
-        private void TextChangedTread()
+        private void TextChangedThread()
         {
             int lcl_hash = 0;
             int lcl_textLength = 0;
@@ -619,7 +619,7 @@ namespace MireRex.SSMSTools2012.Regions
         #region events
         /// <summary>
         /// Static, so one subscription covers every RegionText; CreateEvent guards it with
-        /// _thradEventMapped so OnTextChange is attached once.
+        /// _threadEventMapped so OnTextChange is attached once.
         /// </summary>
         internal static event TextChangeHandler TextChange = null;
         #endregion

@@ -24,7 +24,7 @@ namespace MireRex.SSMSTools2012.Tabs
         /// Only windows whose ObjectKind equals this value are treated as script document windows.
         /// </summary>
         private string _windowTypeID =  "{8E7B96A8-E33D-11D0-A6D5-00C04FB67F6A}";
-		private Boolean _thradEventMapped = false;
+		private Boolean _threadEventMapped = false;
 
 		
 
@@ -39,8 +39,8 @@ namespace MireRex.SSMSTools2012.Tabs
 			_tabTitles = new List<TabTitle>();
 			// Background poller that notices tab title changes, for example after a connection
 			// change, and raises TextChange.
-			_eventThread = new Thread(new ThreadStart(TextChangedTread));
-			_eventThread.Name = "TextChangedTread";
+			_eventThread = new Thread(new ThreadStart(TextChangedThread));
+			_eventThread.Name = "TextChangedThread";
 			_eventThread.IsBackground = true;
 			_eventThread.Start();
             MapEvents();
@@ -255,10 +255,10 @@ namespace MireRex.SSMSTools2012.Tabs
 				{
 				_tabTitles.Add(new TabTitle(_fileHash,Window.Caption));
 				
-					if (!_thradEventMapped)
+					if (!_threadEventMapped)
 					{
 					TabTitle.TextChange += new TabTitle.TextChangeHandler(OnTextChange);
-					_thradEventMapped = true;
+					_threadEventMapped = true;
 					}
 				}
 		   
@@ -396,7 +396,7 @@ namespace MireRex.SSMSTools2012.Tabs
 		}
 		
 		
-		private void TextChangedTread()
+		private void TextChangedThread()
 		{
 			int _fileHash = 0;
 			string _windowTitle = null;

@@ -99,7 +99,7 @@ namespace MireRex.SSMSTools2016.Highlights
         /// only when the active window's ObjectKind equals the listed GUID. Any failure while
         /// reading the selection also gives an empty string, so callers never receive null.
         /// </summary>
-        private string WindowTetSelection
+        private string WindowTextSelection
         {
             get
             {
@@ -135,7 +135,7 @@ namespace MireRex.SSMSTools2016.Highlights
 
             try
             {
-                currentSelection = WindowTetSelection;
+                currentSelection = WindowTextSelection;
 
                 if (!string.IsNullOrEmpty(currentSelection))
                 {
@@ -263,7 +263,7 @@ namespace MireRex.SSMSTools2016.Highlights
 
             try
             {
-                currentSelection = WindowTetSelection;
+                currentSelection = WindowTextSelection;
 
                 if (_selectedTexts[HighlightController.SELECTION_HIGHLIGHT_ADORNMENT_POSITION].Count == 0)
                 {
