@@ -278,7 +278,7 @@ namespace MireRex.SSMSTools2012.SaveFiles.Data
 
         /// <summary>
         /// The select script is a format string: {0} is the schema, {1} the table and {2} the index
-        /// name, inserted as plain text.
+        /// name, inserted as text with single quotes doubled.
         /// </summary>
         public List<CopyIndexesColumns> ToList(String TableSchema, String TableName, String IndexName)
         {
@@ -290,7 +290,7 @@ namespace MireRex.SSMSTools2012.SaveFiles.Data
                 // A new controller is opened for each call and always disposed in the finally
                 // block, even when the query throws.
                 _dbController = new DbController(this._connectionString);
-                _result = _dbController.ToList<CopyIndexesColumns>(String.Format(this._selectScript, EscapeSqlLiteral(TableSchema), EscapeSqlLiteral(TableName), EscapeSqlLiteral(IndexName)));
+                _result = _dbController.ToList<CopyIndexesColumns>(String.Format(this._selectScript, TableSchema?.Replace("'", "''"), TableName?.Replace("'", "''"), IndexName?.Replace("'", "''")));
             }
             catch (Exception)
             {
@@ -299,11 +299,6 @@ namespace MireRex.SSMSTools2012.SaveFiles.Data
             finally { if (_dbController != null) { _dbController.Dispose(); } }
 
             return _result;
-        }
-
-        private static String EscapeSqlLiteral(String Value)
-        {
-            return Value == null ? null : Value.Replace("'", "''");
         }
 
         private static String ToJson(List<CopyIndexesColumns> List)

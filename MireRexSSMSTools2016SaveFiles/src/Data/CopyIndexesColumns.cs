@@ -326,7 +326,7 @@ namespace MireRex.SSMSTools2016.SaveFiles.Data
 
         /// <summary>
         /// Runs the select script given to the constructor, with {0} schema, {1} table and {2}
-        /// index filled in by plain text substitution, and maps the rows through SELECT_FIELDS.
+        /// index filled in as text with single quotes doubled, and maps the rows through SELECT_FIELDS.
         /// </summary>
         public List<CopyIndexesColumns> ToList(string TableSchema, string TableName, string IndexName)
         {
@@ -337,10 +337,7 @@ namespace MireRex.SSMSTools2016.SaveFiles.Data
             {
                 _db = new DbController(_connectionString);
 
-                _fullList = _db.ToList<CopyIndexesColumns>(string.Format(_selectScript,
-                                                                         EscapeText(TableSchema),
-                                                                         EscapeText(TableName),
-                                                                         EscapeText(IndexName)));
+                _fullList = _db.ToList<CopyIndexesColumns>(string.Format(_selectScript, TableSchema?.Replace("'", "''"), TableName?.Replace("'", "''"), IndexName?.Replace("'", "''")));
             }
             catch (Exception _ex)
             {
@@ -353,14 +350,6 @@ namespace MireRex.SSMSTools2016.SaveFiles.Data
             }
 
             return _fullList;
-        }
-
-        /// <summary>
-        /// Doubles single quotes so a name stays inside its SQL string literal.
-        /// </summary>
-        private static string EscapeText(string Value)
-        {
-            return Value == null ? null : Value.Replace("'", "''");
         }
 
         /// <summary>

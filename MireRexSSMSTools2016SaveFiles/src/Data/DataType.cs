@@ -448,8 +448,7 @@ namespace MireRex.SSMSTools2016.SaveFiles.Data {
 		#region Class Private Methods
 		/// <summary>
 		/// Matching ignores case, so "int" and "INT" give the same code. The codes are 'n' numeric,
-		/// 's' string, 'd' date/time, 'b' bit and 'y' for
-		/// everything else.
+		/// 's' string, 'd' date/time, 'b' bit and 'y' for everything else.
 		/// </summary>
 		private char GetCharType(string DataTypeName) {
 			char _ret_val = 'y';
