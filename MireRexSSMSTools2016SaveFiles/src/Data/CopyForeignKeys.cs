@@ -213,7 +213,7 @@ namespace MireRex.SSMSTools2016.SaveFiles.Data
             {
                 ctrlDB = new DbController(_connectionString);
 
-                lRet = ctrlDB.ToList<CopyForeignKeys>(String.Format(_selectScript, TableSchema, TableName));
+                lRet = ctrlDB.ToList<CopyForeignKeys>(String.Format(_selectScript, TableSchema?.Replace("'", "''"), TableName?.Replace("'", "''")));
             }
             catch (Exception E)
             {

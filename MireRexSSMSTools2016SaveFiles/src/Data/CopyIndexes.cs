@@ -335,7 +335,7 @@ namespace MireRex.SSMSTools2016.SaveFiles.Data
             try
             {
                 l_DbController = new DbController(this._connectionString);
-                l_Result = l_DbController.ToList<CopyIndexes>(string.Format(this._selectScript, TableSchema, TableName));
+                l_Result = l_DbController.ToList<CopyIndexes>(string.Format(this._selectScript, TableSchema?.Replace("'", "''"), TableName?.Replace("'", "''")));
             }
             catch (Exception ex)
             {

@@ -357,7 +357,7 @@ namespace MireRex.SSMSTools2016.SaveFiles.Data
         }
 
         /// <summary>
-        /// Fills {0} schema and {1} table into the select script by plain text substitution and
+        /// Fills {0} schema and {1} table, single quotes doubled, into the select script and
         /// maps the rows through SELECT_FIELDS.
         /// </summary>
         public List<CopyPrimaryKey> ToList(string TableSchema, string TableName)
@@ -369,7 +369,7 @@ namespace MireRex.SSMSTools2016.SaveFiles.Data
             {
                 _db = new DbController(_connectionString);
 
-                _fullList = _db.ToList<CopyPrimaryKey>(string.Format(_selectScript, TableSchema, TableName));
+                _fullList = _db.ToList<CopyPrimaryKey>(string.Format(_selectScript, TableSchema?.Replace("'", "''"), TableName?.Replace("'", "''")));
             }
             catch (Exception _ex)
             {

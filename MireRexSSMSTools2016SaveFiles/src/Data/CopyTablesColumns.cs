@@ -1067,7 +1067,7 @@ namespace MireRex.SSMSTools2016.SaveFiles.Data
             try
             {
                 dbController = new DbController(_connectionString);
-                lTVCItems = dbController.ToList<CopyTablesColumns>(string.Format(_selectScript, TableSchema, TableName));
+                lTVCItems = dbController.ToList<CopyTablesColumns>(string.Format(_selectScript, TableSchema?.Replace("'", "''"), TableName?.Replace("'", "''")));
             }
             catch (Exception ex)
             {
