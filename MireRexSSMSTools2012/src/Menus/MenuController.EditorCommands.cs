@@ -165,11 +165,16 @@ namespace MireRex.SSMSTools2012.Menus
                             }
 
                             //Insert the entire text
-                            docTextSelection.Delete(1);
-                            // Delete followed by Insert replaces the selection with the generated
-                            // script. Collapsing to the end leaves the caret after the inserted
-                            // text.
-                            docTextSelection.Insert(returnTxt, (int)EnvDTE.vsInsertFlags.vsInsertFlagsCollapseToEnd);
+                            // No text (the builder failed and showed its error) leaves the
+                            // selection as it is.
+                            if (returnTxt != null)
+                            {
+                                docTextSelection.Delete(1);
+                                // Delete followed by Insert replaces the selection with the generated
+                                // script. Collapsing to the end leaves the caret after the inserted
+                                // text.
+                                docTextSelection.Insert(returnTxt, (int)EnvDTE.vsInsertFlags.vsInsertFlagsCollapseToEnd);
+                            }
                         }
                         else
                         {
@@ -347,8 +352,8 @@ namespace MireRex.SSMSTools2012.Menus
             }
             catch (Exception ex)
             {
-                // On failure a dialog is shown and null is returned. The caller then inserts an
-                // empty string.
+                // On failure a dialog is shown and null is returned. The caller then leaves the
+                // selection as it is.
                 MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
